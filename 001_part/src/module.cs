@@ -7,22 +7,6 @@ internal partial class Module
 {
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
     [SuppressUnmanagedCodeSecurity]
-    public extern unsafe static void delete(void* ptr);
-
-    [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
-    [SuppressUnmanagedCodeSecurity]
-    public extern unsafe static void* @new(uint size);
-
-    [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
-    [SuppressUnmanagedCodeSecurity]
-    public extern unsafe static void* memmove(void* dest, void* src, uint count);
-
-    [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
-    [SuppressUnmanagedCodeSecurity]
-    public extern static _Ctypevec _Getctype();
-
-    [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
-    [SuppressUnmanagedCodeSecurity]
     public extern unsafe static void LockitDtor(std._Lockit* lockit);
 
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
@@ -32,10 +16,6 @@ internal partial class Module
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
     [SuppressUnmanagedCodeSecurity]
     public extern unsafe static void DeleteArray(void* ptr);
-
-    [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
-    [SuppressUnmanagedCodeSecurity]
-    public extern unsafe static void free(void* ptr);
 
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
     [SuppressUnmanagedCodeSecurity]
@@ -87,23 +67,11 @@ internal partial class Module
 
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
     [SuppressUnmanagedCodeSecurity]
-    public extern unsafe static int _Tolower(int ch, _Ctypevec* ctype);
-
-    [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
-    [SuppressUnmanagedCodeSecurity]
-    public extern unsafe static int _Toupper(int ch, _Ctypevec* ctype);
-
-    [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
-    [SuppressUnmanagedCodeSecurity]
     public extern unsafe static void MutexDtor(std._Mutex* mutex);
 
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
     [SuppressUnmanagedCodeSecurity]
     public extern unsafe static void FacetDtor(std.locale.facet* facet);
-
-    [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
-    [SuppressUnmanagedCodeSecurity]
-    public extern unsafe static void _CxxThrowException(void* exception, _s__ThrowInfo* throwInfo);
 
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
     [SuppressUnmanagedCodeSecurity]
@@ -119,43 +87,11 @@ internal partial class Module
 
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
     [SuppressUnmanagedCodeSecurity]
-    public extern unsafe static void __CxxUnregisterExceptionObject(void* exceptionObject, int frameInfo);
-
-    [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
-    [SuppressUnmanagedCodeSecurity]
-    public extern unsafe static int __CxxRegisterExceptionObject(void* exceptionPointers, void* frameInfo);
-
-    [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
-    [SuppressUnmanagedCodeSecurity]
-    public extern static int __CxxQueryExceptionSize();
-
-    [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
-    [SuppressUnmanagedCodeSecurity]
-    public extern unsafe static int __CxxDetectRethrow(void* exceptionPointers);
-
-    [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
-    [SuppressUnmanagedCodeSecurity]
-    public extern unsafe static int __CxxExceptionFilter(void* exceptionPointers, void* type, int adjectives, void* buildObject);
-
-    [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
-    [SuppressUnmanagedCodeSecurity]
     public extern unsafe static std.locale* LocaleCtor(std.locale* locale);
 
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
     [SuppressUnmanagedCodeSecurity]
     public extern unsafe static std._Mutex* MutexCtor(std._Mutex* mutex);
-
-    [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
-    [SuppressUnmanagedCodeSecurity]
-    public extern unsafe static int setvbuf(_iobuf* file, sbyte* buffer, int mode, uint size);
-
-    [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
-    [SuppressUnmanagedCodeSecurity]
-    public extern unsafe static int fflush(_iobuf* file);
-
-    [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
-    [SuppressUnmanagedCodeSecurity]
-    public extern unsafe static int ungetc(int ch, _iobuf* file);
 
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
     [SuppressUnmanagedCodeSecurity]
@@ -172,34 +108,6 @@ internal partial class Module
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
     [SuppressUnmanagedCodeSecurity]
     public extern unsafe static _iobuf* Fiopen(sbyte* fileName, int mode, int protection);
-
-    [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
-    [SuppressUnmanagedCodeSecurity]
-    public extern unsafe static int fgetc(_iobuf* file);
-
-    [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
-    [SuppressUnmanagedCodeSecurity]
-    public extern unsafe static uint fwrite(void* buffer, uint size, uint count, _iobuf* file);
-
-    [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
-    [SuppressUnmanagedCodeSecurity]
-    public extern unsafe static int fputc(int ch, _iobuf* file);
-
-    [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
-    [SuppressUnmanagedCodeSecurity]
-    public extern unsafe static int fgetpos(_iobuf* file, long* pos);
-
-    [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
-    [SuppressUnmanagedCodeSecurity]
-    public extern unsafe static int fseek(_iobuf* file, int offset, int origin);
-
-    [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
-    [SuppressUnmanagedCodeSecurity]
-    public extern unsafe static int fsetpos(_iobuf* file, long* pos);
-
-    [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
-    [SuppressUnmanagedCodeSecurity]
-    public extern unsafe static int fclose(_iobuf* file);
 
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
     [SuppressUnmanagedCodeSecurity]
@@ -235,10 +143,6 @@ internal partial class Module
 
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
     [SuppressUnmanagedCodeSecurity]
-    public extern unsafe static uint GetModuleFileNameA(HINSTANCE__* module, sbyte* fileName, uint size);
-
-    [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
-    [SuppressUnmanagedCodeSecurity]
     public extern unsafe static int CoCreateInstance(_GUID* clsid, IUnknown* outer, uint context, _GUID* iid, void** ppv);
 
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
@@ -252,10 +156,6 @@ internal partial class Module
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
     [SuppressUnmanagedCodeSecurity]
     public extern unsafe static sbyte* strstr(sbyte* str, sbyte* search);
-
-    [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
-    [SuppressUnmanagedCodeSecurity]
-    public extern unsafe static int DirectInput8Create(HINSTANCE__* instance, uint version, _GUID* iid, void** ppOut, IUnknown* outer);
 
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
     [SuppressUnmanagedCodeSecurity]
@@ -284,10 +184,6 @@ internal partial class Module
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
     [SuppressUnmanagedCodeSecurity]
     public extern static void ThrowBadAlloc();
-
-    [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
-    [SuppressUnmanagedCodeSecurity]
-    public extern static _Cvtvec _Getcvt();
 
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
     [SuppressUnmanagedCodeSecurity]
@@ -324,63 +220,7 @@ internal partial class Module
 
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
     [SuppressUnmanagedCodeSecurity]
-    public extern unsafe static lconv* localeconv();
-
-    [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
-    [SuppressUnmanagedCodeSecurity]
-    public extern unsafe static uint strlen(sbyte* str);
-
-    [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
-    [SuppressUnmanagedCodeSecurity]
-    public extern unsafe static void* memchr(void* buffer, int ch, uint count);
-
-    [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
-    [SuppressUnmanagedCodeSecurity]
-    public extern unsafe static uint strcspn(sbyte* str, sbyte* charSet);
-
-    [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
-    [SuppressUnmanagedCodeSecurity]
-    public extern unsafe static uint strtoul(sbyte* str, sbyte** end, int radix);
-
-    [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
-    [SuppressUnmanagedCodeSecurity]
-    public extern unsafe static int* _errno();
-
-    [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
-    [SuppressUnmanagedCodeSecurity]
-    public extern unsafe static int strtol(sbyte* str, sbyte** end, int radix);
-
-    [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
-    [SuppressUnmanagedCodeSecurity]
-    public extern unsafe static long _strtoi64(sbyte* str, sbyte** end, int radix);
-
-    [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
-    [SuppressUnmanagedCodeSecurity]
-    public extern unsafe static ulong _strtoui64(sbyte* str, sbyte** end, int radix);
-
-    [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
-    [SuppressUnmanagedCodeSecurity]
-    public extern unsafe static float _Stof(sbyte* str, sbyte** end, int exponent);
-
-    [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
-    [SuppressUnmanagedCodeSecurity]
-    public extern unsafe static double _Stod(sbyte* str, sbyte** end, int exponent);
-
-    [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
-    [SuppressUnmanagedCodeSecurity]
-    public extern unsafe static double _Stold(sbyte* str, sbyte** end, int exponent);
-
-    [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
-    [SuppressUnmanagedCodeSecurity]
     public extern unsafe static int ValidateRect(HWND__* hWnd, tagRECT* rect);
-
-    [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
-    [SuppressUnmanagedCodeSecurity]
-    public extern unsafe static int UpdateWindow(HWND__* hWnd);
-
-    [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
-    [SuppressUnmanagedCodeSecurity]
-    public extern unsafe static int ShowWindow(HWND__* hWnd, int cmdShow);
 
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
     [SuppressUnmanagedCodeSecurity]
@@ -400,10 +240,6 @@ internal partial class Module
 
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
     [SuppressUnmanagedCodeSecurity]
-    public extern static void PostQuitMessage(int exitCode);
-
-    [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
-    [SuppressUnmanagedCodeSecurity]
     public extern unsafe static int PostMessageA(HWND__* hWnd, uint msg, uint wParam, int lParam);
 
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
@@ -412,23 +248,7 @@ internal partial class Module
 
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
     [SuppressUnmanagedCodeSecurity]
-    public extern unsafe static int MessageBoxA(HWND__* hWnd, sbyte* text, sbyte* caption, uint type);
-
-    [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
-    [SuppressUnmanagedCodeSecurity]
-    public extern static short GetKeyState(int virtualKey);
-
-    [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
-    [SuppressUnmanagedCodeSecurity]
     public extern static void Sleep(uint milliseconds);
-
-    [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
-    [SuppressUnmanagedCodeSecurity]
-    public extern unsafe static int DispatchMessageA(tagMSG* msg);
-
-    [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
-    [SuppressUnmanagedCodeSecurity]
-    public extern unsafe static int TranslateMessage(tagMSG* msg);
 
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
     [SuppressUnmanagedCodeSecurity]
@@ -457,10 +277,6 @@ internal partial class Module
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
     [SuppressUnmanagedCodeSecurity]
     public extern unsafe static void* LoadImageA(HINSTANCE__* instance, sbyte* name, uint type, int cx, int cy, uint load);
-
-    [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
-    [SuppressUnmanagedCodeSecurity]
-    public extern static uint _WinMainCRTStartup();
 
     public static unsafe AnimationLinear* AnimationLinearCtor(AnimationLinear* self)
     {
@@ -622,7 +438,7 @@ internal partial class Module
     {
         int impl = *(int*)_Right;
         *(int*)self = impl;
-        le(impl);
+        kp(impl);
         return self;
     }
 
@@ -652,7 +468,7 @@ internal partial class Module
             {
                 if (memory != null)
                 {
-                    facet = ly(memory, 0, false, 0u);
+                    facet = (std.i*)li((std.o*)memory, 0, false, 0u);
                 }
                 constructed = true;
             }
@@ -808,8 +624,8 @@ internal partial class Module
     public static unsafe void StreamTVbaseDtor(std.t* self)
     {
         std.t* stream = (std.t*)((byte*)self + 100);
-        of(stream);
-        ne((std.af*)stream);
+        nm((std.v*)stream);
+        mo((std.ad*)stream);
     }
 
     public static unsafe void PackMemLoadDtor(PackMemLoad* self)
@@ -836,7 +652,7 @@ internal partial class Module
         *(int*)((byte*)self + 24) = 15;
         *(int*)((byte*)self + 20) = 0;
         *(sbyte*)((byte*)self + 4) = 0;
-        pf(self, _Right, 0u, uint.MaxValue);
+        oq((std.j*)self, (std.j*)_Right, 0u, uint.MaxValue);
         return self;
     }
 
@@ -892,13 +708,13 @@ internal partial class Module
     public static unsafe int StreambufSnextc(std.ag* self)
     {
         int result;
-        if (-1 == pt(self))
+        if (-1 == pg(self))
         {
             result = -1;
         }
         else
         {
-            result = nq(self);
+            result = mx(self);
         }
         return result;
     }
@@ -927,7 +743,7 @@ internal partial class Module
     {
         *(int*)result = _BADOFF;
         *(long*)((byte*)result + 8) = _Fpz;
-        *(int*)((byte*)result + 16) = en;
+        *(int*)((byte*)result + 16) = ep;
         return result;
     }
 
@@ -935,7 +751,7 @@ internal partial class Module
     {
         *(int*)result = _BADOFF;
         *(long*)((byte*)result + 8) = _Fpz;
-        *(int*)((byte*)result + 16) = en;
+        *(int*)((byte*)result + 16) = ep;
         return result;
     }
 
@@ -977,7 +793,7 @@ internal partial class Module
 
     public static unsafe void FilebufImbue(std.ah* self, std.locale* _Loc)
     {
-        qf(self, rj(_Loc));
+        pv(self, sq(_Loc));
     }
 
     public static unsafe int FposToOffset(std.s* self)
@@ -1006,7 +822,7 @@ internal partial class Module
         *(int*)((byte*)self + 24) = 15;
         *(int*)((byte*)self + 20) = 0;
         *(sbyte*)((byte*)self + 4) = 0;
-        pf(self, _Count, _Ch);
+        oq((std.j*)self, _Count, _Ch);
         return self;
     }
 
@@ -1071,14 +887,14 @@ internal partial class Module
     public static unsafe std.ah* FilebufClose(std.ah* self)
     {
         _iobuf* file = *(_iobuf**)((byte*)self + 88);
-        if (file != null && qe(self) && fclose(file) == 0)
+        if (file != null && pu(self) && fclose(file) == 0)
         {
             *(sbyte*)((byte*)self + 84) = 0;
             *(sbyte*)((byte*)self + 76) = 0;
-            qw((std.ag*)self);
+            ra((std.ag*)self);
             *(void**)((byte*)self + 88) = null;
-            *(int*)((byte*)self + 80) = cv;
-            *(int*)((byte*)self + 64) = cv;
+            *(int*)((byte*)self + 80) = cr;
+            *(int*)((byte*)self + 64) = cr;
             *(int*)((byte*)self + 60) = 0;
             return self;
         }
@@ -1089,7 +905,7 @@ internal partial class Module
     {
         *(int*)self = _Off;
         *(long*)((byte*)self + 8) = _Fpz;
-        *(int*)((byte*)self + 16) = en;
+        *(int*)((byte*)self + 16) = ep;
         return self;
     }
 
@@ -1159,7 +975,7 @@ internal partial class Module
         IosBaseInit((std.ios_base*)self);
         *(std.ag**)((byte*)self + 40) = _Strbuf;
         *(void**)((byte*)self + 44) = null;
-        *(sbyte*)((byte*)self + 48) = rd(self, 32);
+        *(sbyte*)((byte*)self + 48) = sb((std.ad*)self, 32);
         if (*(void**)((byte*)self + 40) == null)
         {
             int state = *(int*)((byte*)self + 8) | 4;
@@ -1184,7 +1000,7 @@ internal partial class Module
     {
         *(bool*)((byte*)self + 84) = _Which == 1;
         *(sbyte*)((byte*)self + 76) = 0;
-        qw((std.ag*)self);
+        ra((std.ag*)self);
         if (_File != null)
         {
             sbyte** buffer = (sbyte**)((byte*)_File + 8);
@@ -1197,8 +1013,8 @@ internal partial class Module
             *(_iobuf**)((byte*)self + 52) = count;
         }
         *(_iobuf**)((byte*)self + 88) = _File;
-        *(int*)((byte*)self + 80) = cv;
-        *(int*)((byte*)self + 64) = cv;
+        *(int*)((byte*)self + 80) = cr;
+        *(int*)((byte*)self + 64) = cr;
         *(int*)((byte*)self + 60) = 0;
     }
 
@@ -1260,7 +1076,7 @@ internal partial class Module
             {
                 if (memory != null)
                 {
-                    facet = rm(memory, 0u);
+                    facet = tb(memory, 0u);
                 }
                 constructed = true;
             }
@@ -1566,8 +1382,8 @@ internal partial class Module
     public static unsafe void StreamCaVbaseDtor(std.ca* self)
     {
         std.ca* stream = (std.ca*)((byte*)self + 96);
-        tm(stream);
-        ne((std.af*)stream);
+        oa((std.w*)stream);
+        mo((std.ad*)stream);
     }
 
     public static unsafe sbyte IosFill(std.af* self)
@@ -1712,7 +1528,7 @@ internal partial class Module
         *(int*)((byte*)result + 20) = 0;
         *(sbyte*)((byte*)result + 4) = 0;
         uint length = strlen(name);
-        pf(result, name, length);
+        oq((std.j*)result, name, length);
         return result;
     }
 
@@ -1723,7 +1539,7 @@ internal partial class Module
         *(int*)((byte*)result + 20) = 0;
         *(sbyte*)((byte*)result + 4) = 0;
         uint length = strlen(name);
-        pf(result, name, length);
+        oq((std.j*)result, name, length);
         return result;
     }
 
@@ -1733,7 +1549,7 @@ internal partial class Module
         *(int*)((byte*)self + 20) = 0;
         *(sbyte*)((byte*)self + 4) = 0;
         uint length = strlen(_Ptr);
-        pf(self, _Ptr, length);
+        oq((std.j*)self, _Ptr, length);
         return self;
     }
 
@@ -1747,7 +1563,7 @@ internal partial class Module
     public static unsafe void IstreambufIteratorInc(std.cd* self)
     {
         std.ag* buffer = *(std.ag**)self;
-        if (buffer != null && -1 != pt(buffer))
+        if (buffer != null && -1 != pg(buffer))
         {
             *(sbyte*)((byte*)self + 4) = 0;
         }
@@ -1764,7 +1580,7 @@ internal partial class Module
         std.ag* buffer = *(std.ag**)self;
         if (buffer != null)
         {
-            int meta = nq(buffer);
+            int meta = mx(buffer);
             if (-1 != meta)
             {
                 *(sbyte*)((byte*)self + 5) = (sbyte)meta;
@@ -1790,7 +1606,7 @@ internal partial class Module
             {
                 if (memory != null)
                 {
-                    facet = vw(memory, 0u);
+                    facet = (std.cc*)sz((std.ac*)memory, 0u);
                 }
                 constructed = true;
             }
@@ -1817,7 +1633,7 @@ internal partial class Module
             {
                 if (memory != null)
                 {
-                    facet = vx(memory, 0u);
+                    facet = (std.ce*)ta((std.af*)memory, 0u);
                 }
                 constructed = true;
             }
@@ -1893,19 +1709,163 @@ internal partial class Module
         return DefWindowProcA(hWnd, msg, wp, lp);
     }
 
-    public static unsafe void SysKeyGet(uint code, int* state)
+    public static unsafe HWND__* jx;
+    public static int jy;
+    public static unsafe IDirect3DDevice9* g_pD3DDevice;
+    public static unsafe ID3DXSprite* g_lpD3DXSprite;
+    public static float g_FrameTime;
+
+    [UnmanagedFunctionPointer(CallingConvention.StdCall)]
+    unsafe delegate int WindowProcedure(HWND__* hWnd, uint msg, uint wp, int lp);
+
+    static unsafe WindowProcedure windowProcedure = WndProc;
+
+    public static unsafe int Main()
     {
-        if ((GetKeyState((int)code) & 128) == 128)
+        byte[] name = System.Text.Encoding.ASCII.GetBytes("Program\0");
+        fixed (byte* className = name)
         {
-            *state = *state != 0 ? 3 : 1;
+            tagWNDCLASSEXA windowClass = default;
+            int* fields = (int*)&windowClass;
+            fields[0] = sizeof(tagWNDCLASSEXA);
+            fields[2] = (int)Marshal.GetFunctionPointerForDelegate(windowProcedure);
+            fields[10] = (int)className;
+            RegisterClassExA(&windowClass);
+            jx = CreateWindowExA(0u, (sbyte*)className, (sbyte*)className, 13565952u, 0, 0, 640, 480, null, null, null, null);
         }
-        else if (*state == 1 || *state == 3)
+        jy = 0;
+        ShowWindow(jx, 1);
+        UpdateWindow(jx);
+
+        IDirect3D9* direct3D = Direct3DCreate9(32u);
+        int* presentParameters = stackalloc int[14];
+        presentParameters[6] = 1;
+        presentParameters[7] = (int)jx;
+        presentParameters[8] = 1;
+        IDirect3DDevice9* device = null;
+        var createDevice = (delegate* unmanaged[Stdcall]<IDirect3D9*, uint, int, HWND__*, uint, int*, IDirect3DDevice9**, int>)(*(void***)direct3D)[16];
+        createDevice(direct3D, 0u, 1, jx, 32u, presentParameters, &device);
+        g_pD3DDevice = device;
+        ID3DXSprite* sprite = null;
+        D3DXCreateSprite(device, &sprite);
+        g_lpD3DXSprite = sprite;
+
+        timeBeginPeriod(1u);
+        uint lastTime = timeGetTime();
+        tagMSG msg;
+        int* message = (int*)&msg;
+        while (true)
         {
-            *state = 2;
+            if (PeekMessageA(&msg, null, 0u, 0u, 1u) != 0)
+            {
+                if (message[1] == 18)
+                {
+                    break;
+                }
+                TranslateMessage(&msg);
+                DispatchMessageA(&msg);
+            }
+            else
+            {
+                uint now = timeGetTime();
+                g_FrameTime = now - lastTime;
+                lastTime = now;
+                EndGameDraw();
+                Sleep(1u);
+            }
         }
-        else
+        ComRelease((IUnknown*)g_lpD3DXSprite);
+        ComRelease((IUnknown*)g_pD3DDevice);
+        ComRelease((IUnknown*)direct3D);
+        return message[2];
+    }
+
+    public static unsafe uint ComRelease(IUnknown* unknown)
+    {
+        var release = (delegate* unmanaged[Stdcall]<IUnknown*, uint>)(*(void***)unknown)[2];
+        return release(unknown);
+    }
+
+    public static unsafe int ni(std.o* self)
+    {
+        std.af* ios = (std.af*)((byte*)self + (*(int**)self)[1]);
+        int meta = -1;
+        int state = 0;
+        *(int*)((byte*)self + 4) = 0;
+        std.ag* buffer = IosRdbuf(ios);
+        if (buffer != null)
         {
-            *state = 0;
+            StreambufLock(buffer);
         }
+        if (IosGood((std.ios_base*)ios))
+        {
+            meta = mx(buffer);
+            if (meta == -1)
+            {
+                state = 1;
+            }
+            else
+            {
+                pg(buffer);
+                *(int*)((byte*)self + 4) = 1;
+            }
+        }
+        if (buffer != null)
+        {
+            StreambufUnlock(buffer);
+        }
+        if (*(int*)((byte*)self + 4) == 0)
+        {
+            state = state | 2;
+        }
+        IosSetstate(ios, state, false);
+        return meta;
+    }
+
+    public static unsafe void td(Load_Texture* self)
+    {
+        IUnknown* texture = *(IUnknown**)self;
+        if (texture != null)
+        {
+            ComRelease(texture);
+        }
+        *(int*)self = 0;
+    }
+
+    public static unsafe void sr(Load_XFile* self)
+    {
+        int[] comOffsets = { 0, 4, 8, 16 };
+        foreach (int offset in comOffsets)
+        {
+            IUnknown* unknown = *(IUnknown**)((byte*)self + offset);
+            if (unknown != null)
+            {
+                ComRelease(unknown);
+            }
+            *(int*)((byte*)self + offset) = 0;
+        }
+        *(int*)((byte*)self + 12) = 0;
+    }
+
+    public static unsafe void SetBillBoardQua(D3DXQUATERNION* quaternion, D3DXMATRIX view)
+    {
+        float* viewMatrix = (float*)&view;
+        D3DXMATRIX inverse;
+        float* inverseMatrix = (float*)&inverse;
+        for (int row = 0; row < 4; row++)
+        {
+            for (int column = 0; column < 4; column++)
+            {
+                inverseMatrix[row * 4 + column] = viewMatrix[column * 4 + row];
+            }
+        }
+        inverseMatrix[3] = 0f;
+        inverseMatrix[7] = 0f;
+        inverseMatrix[11] = 0f;
+        inverseMatrix[12] = 0f;
+        inverseMatrix[13] = 0f;
+        inverseMatrix[14] = 0f;
+        inverseMatrix[15] = 1f;
+        D3DXQuaternionRotationMatrix(quaternion, &inverse);
     }
 }

@@ -2014,4 +2014,323 @@ internal unsafe partial class Module {
         // left there.
         return 0;
     }
+
+    /// <summary>
+    /// The C++ runtime's statics: _BADOFF is the offset -1 of a failed seek, _Fpz the zero file
+    /// position, cr the initial mbstate that _Init stores, and ep the state of a new fpos.
+    /// </summary>
+    public static int _BADOFF = -1;
+    public static long _Fpz;
+    public static int cr;
+    public static int ep;
+    /// <summary>
+    /// The ids and the lazily made facets that UseFacet hands out, one pair for ctype and one for
+    /// codecvt, and the counter that numbers the ids on first use.
+    /// </summary>
+    static uint ctypeId, codecvtId, facetIdCount;
+    static std.locale.facet* ctypeFacet;
+    static std.locale.facet* codecvtFacet;
+    /// <summary>
+    /// Makes this string hold the _Count chars at _Ptr, which may lie inside its own buffer, plus
+    /// a NUL. A count past rz's limit ends in tz.
+    /// </summary>
+    public static unsafe std.j* oq(std.j* i, sbyte* _Ptr, uint _Count)
+    {
+        sbyte* text = og(i, _Count);
+        memmove((void*)text, (void*)_Ptr, _Count);
+        *(int*)((Byte*)i + 20) = (int)_Count;
+        text[_Count] = 0;
+        return i;
+    }
+    /// <summary>
+    /// Assigns at most _Count chars of _Right from position _Roff. A position past the end of
+    /// _Right ends in uc, as std::out_of_range would.
+    /// </summary>
+    public static unsafe std.j* oq(std.j* i, std.j* _Right, uint _Roff, uint _Count)
+    {
+        uint size = mk(_Right);
+        if (size < _Roff)
+        {
+            uc((std._String_base*)i);
+        }
+        uint count = size - _Roff;
+        if (_Count < count)
+        {
+            count = _Count;
+        }
+        return oq(i, ov(_Right) + _Roff, count);
+    }
+    /// <summary>
+    /// Assigns _Count copies of _Ch.
+    /// </summary>
+    public static unsafe std.j* oq(std.j* i, uint _Count, sbyte _Ch)
+    {
+        sbyte* text = og(i, _Count);
+        for (uint index = 0u; index < _Count; index++)
+        {
+            text[index] = _Ch;
+        }
+        *(int*)((Byte*)i + 20) = (int)_Count;
+        text[_Count] = 0;
+        return i;
+    }
+    /// <summary>
+    /// Makes room for _Newsize chars and a NUL, dropping the old text, and returns the first char.
+    /// A heap buffer gets the capacity _Newsize | 15 and frees the one before it.
+    /// </summary>
+    static unsafe sbyte* og(std.j* i, uint _Newsize)
+    {
+        if (rz(i) < _Newsize)
+        {
+            tz((std._String_base*)i);
+        }
+        uint capacity = (uint)*(int*)((Byte*)i + 24);
+        if (capacity < _Newsize)
+        {
+            uint newCapacity = _Newsize | 15u;
+            void* buffer = @new(newCapacity + 1u);
+            if (16u <= capacity)
+            {
+                delete((void*)*(int*)((Byte*)i + 4));
+            }
+            *(int*)((Byte*)i + 4) = (int)buffer;
+            *(int*)((Byte*)i + 24) = (int)newCapacity;
+        }
+        return ov(i);
+    }
+    /// <summary>
+    /// Points the six slots at the buffer's own pointers (first at 8 and 12, next at 24 and 28,
+    /// counts at 40 and 44) and leaves both areas empty.
+    /// </summary>
+    public static unsafe void ra(std.ag* i)
+    {
+        Byte* buffer = (Byte*)i;
+        *(int*)(buffer + 8) = 0;
+        *(int*)(buffer + 12) = 0;
+        *(int*)(buffer + 24) = 0;
+        *(int*)(buffer + 28) = 0;
+        *(int*)(buffer + 40) = 0;
+        *(int*)(buffer + 44) = 0;
+        ra(i, (sbyte**)(buffer + 8), (sbyte**)(buffer + 24), (int*)(buffer + 40),
+            (sbyte**)(buffer + 12), (sbyte**)(buffer + 28), (int*)(buffer + 44));
+    }
+    /// <summary>
+    /// Returns the count of chars left in the get area, or 0 when its next pointer is null.
+    /// </summary>
+    static unsafe int ph(std.ag* i)
+    {
+        sbyte** next = *(sbyte***)((Byte*)i + 32);
+        return *(next) != null ? **(int**)((Byte*)i + 48) : 0;
+    }
+    /// <summary>
+    /// Takes the next char of the get area and moves past it. An empty area asks nc, the
+    /// buffer's underflow, and gives -1 when it does.
+    /// </summary>
+    public static unsafe int pg(std.ag* i)
+    {
+        if (0 >= ph(i) && -1 == nc(i))
+        {
+            return -1;
+        }
+        sbyte** next = *(sbyte***)((Byte*)i + 32);
+        **(int**)((Byte*)i + 48) -= 1;
+        sbyte* ch = *(next);
+        *(next) = ch + 1;
+        return (byte)*(ch);
+    }
+    /// <summary>
+    /// Reads the next char of the get area without moving past it, or returns nc's answer when
+    /// the area is empty.
+    /// </summary>
+    public static unsafe int mx(std.ag* i)
+    {
+        if (0 < ph(i))
+        {
+            return (byte)**(sbyte***)((Byte*)i + 32);
+        }
+        return nc(i);
+    }
+    /// <summary>
+    /// Filebuf _Endwrite: true when no conversion facet is set at 60 or nothing was written (76).
+    /// Otherwise it flushes through mz, the buffer's overflow, and lets the facet's unshift say
+    /// whether the homing sequence, written with fwrite, ends the output.
+    /// </summary>
+    [return: MarshalAs(UnmanagedType.U1)]
+    public static unsafe bool pu(std.ah* i)
+    {
+        std.aj* facet = *(std.aj**)((Byte*)i + 60);
+        if (facet == null || *(byte*)((Byte*)i + 76) == 0)
+        {
+            return true;
+        }
+        if (-1 == mz((std.ag*)i, -1))
+        {
+            return false;
+        }
+        sbyte* homing = stackalloc sbyte[8];
+        sbyte* end;
+        switch (ql(facet, (int*)((Byte*)i + 80), homing, homing + 8, &end))
+        {
+        case 0:
+            *(byte*)((Byte*)i + 76) = 0;
+            goto case 1;
+        case 1:
+            uint count = (uint)(end - homing);
+            return count == 0u || fwrite((void*)homing, 1u, count, *(_iobuf**)((Byte*)i + 88)) == count;
+        case 3:
+            return true;
+        default:
+            return false;
+        }
+    }
+    /// <summary>
+    /// Widens _Byte through the ctype facet of the stream's locale, held at offset 36.
+    /// </summary>
+    public static unsafe sbyte sb(std.ad* i, sbyte _Byte)
+    {
+        std.locale* locale = *(std.locale**)((Byte*)i + 36);
+        return lq((std.o*)UseFacet(locale, ref ctypeId, ref ctypeFacet, &lj), _Byte);
+    }
+    /// <summary>
+    /// Counts one more reference on the locale impl or facet at impl, under the locale lock, as
+    /// long as the count has not reached its maximum.
+    /// </summary>
+    public static unsafe void kp(int impl)
+    {
+        std._Lockit lockit;
+        tn(&lockit, 0);
+        uint* refs = (uint*)(impl + 4);
+        if (*(refs) < uint.MaxValue)
+        {
+            *(refs) = *(refs) + 1u;
+        }
+        tm(&lockit);
+    }
+    /// <summary>
+    /// Constructs a ctype facet: no vtable, _Refs at 4 and the runtime's classification table at
+    /// 8. A non-zero _Table replaces that table after lm, owned (-1) only when _Deletetable.
+    /// </summary>
+    [SpecialName]
+    public static unsafe std.o* li(std.o* i, int _Table, [MarshalAs(UnmanagedType.U1)] bool _Deletetable, uint _Refs)
+    {
+        *(int*)i = 0;
+        *(int*)((Byte*)i + 4) = (int)_Refs;
+        *(_Ctypevec*)((Byte*)i + 8) = _Getctype();
+        if (_Table != 0)
+        {
+            lm(i);
+            *(int*)((Byte*)i + 16) = _Table;
+            *(int*)((Byte*)i + 20) = _Deletetable ? -1 : 0;
+        }
+        return i;
+    }
+    /// <summary>
+    /// Constructs a codecvt facet: no vtable and _Refs at 4.
+    /// </summary>
+    [SpecialName]
+    public static unsafe std.aj* tb(std.aj* i, uint _Refs)
+    {
+        *(int*)i = 0;
+        *(int*)((Byte*)i + 4) = (int)_Refs;
+        return i;
+    }
+    /// <summary>
+    /// Constructs a num_put facet: _Refs at 4 and the runtime's conversion data at 8. ta does the
+    /// same for num_get.
+    /// </summary>
+    [SpecialName]
+    public static unsafe std.ac* sz(std.ac* i, uint _Refs)
+    {
+        *(int*)i = 0;
+        *(int*)((Byte*)i + 4) = (int)_Refs;
+        *(_Cvtvec*)((Byte*)i + 8) = _Getcvt();
+        return i;
+    }
+    [SpecialName]
+    public static unsafe std.af* ta(std.af* i, uint _Refs)
+    {
+        return (std.af*)sz((std.ac*)i, _Refs);
+    }
+    /// <summary>
+    /// The codecvt facet of _Loc, made once through sx when the locale holds none.
+    /// </summary>
+    public static unsafe std.aj* sq(std.locale* _Loc)
+    {
+        return (std.aj*)UseFacet(_Loc, ref codecvtId, ref codecvtFacet, &sx);
+    }
+    /// <summary>
+    /// std::use_facet: numbers the facet's id on first use, asks ty for the locale's own facet,
+    /// and else hands out the one made by getcat, counting a reference on it when it is new. A
+    /// getcat that fails throws std::bad_cast.
+    /// </summary>
+    static unsafe std.locale.facet* UseFacet(std.locale* _Loc, ref uint id, ref std.locale.facet* saved, delegate*<std.locale.facet**, uint> getcat)
+    {
+        std._Lockit lockit;
+        tn(&lockit, 0);
+        if (id == 0u)
+        {
+            id = ++facetIdCount;
+        }
+        std.locale.facet* facet = ty(_Loc, id);
+        if (facet == null)
+        {
+            std.locale.facet* made = saved;
+            if (made == null)
+            {
+                if (getcat(&made) == uint.MaxValue)
+                {
+                    bad_cast error;
+                    sbyte* message = stackalloc sbyte[] { 98, 97, 100, 32, 99, 97, 115, 116, 0 };
+                    tx(&error, message);
+                    _CxxThrowException((void*)&error, null);
+                }
+                saved = made;
+                kp((int)made);
+            }
+            facet = made;
+        }
+        tm(&lockit);
+        return facet;
+    }
+    /// <summary>
+    /// Filebuf _Initcvt: a facet that never converts leaves 60 at null; any other is kept there
+    /// and the buffer pointers are reset through ra.
+    /// </summary>
+    public static unsafe void pv(std.ah* i, std.aj* _Newpcvt)
+    {
+        if (kz((std.codecvt_base*)_Newpcvt))
+        {
+            *(int*)((Byte*)i + 60) = 0;
+        }
+        else
+        {
+            *(int*)((Byte*)i + 60) = (int)_Newpcvt;
+            ra((std.ag*)i);
+        }
+    }
+    /// <summary>
+    /// Destroys an ifstream given its basic_ios sub-object: the file buffer 92 bytes before it is
+    /// closed through pt when it opened its file (84), and its mutex goes through tv. oa does the
+    /// same for an ofstream, whose buffer lies as far before its basic_ios.
+    /// </summary>
+    public static unsafe void nm(std.v* i)
+    {
+        std.ah* buffer = (std.ah*)((Byte*)i - 92);
+        if (*(byte*)((Byte*)buffer + 84) != 0)
+        {
+            pt(buffer);
+        }
+        tv((std._Mutex*)((Byte*)buffer + 4));
+    }
+    public static unsafe void oa(std.w* i)
+    {
+        nm((std.v*)i);
+    }
+    /// <summary>
+    /// Destroys a basic_ios through the ios_base destructor tp.
+    /// </summary>
+    public static unsafe void mo(std.ad* i)
+    {
+        tp((std.ios_base*)i);
+    }
 }
