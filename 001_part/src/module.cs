@@ -5,18 +5,22 @@ using System.Security;
 
 internal partial class Module
 {
+    [DllImport("msvcp90.dll", CallingConvention = CallingConvention.ThisCall)]
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
     [SuppressUnmanagedCodeSecurity]
     public extern unsafe static void LockitDtor(std._Lockit* lockit);
 
+    [DllImport("msvcp90.dll", CallingConvention = CallingConvention.ThisCall)]
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
     [SuppressUnmanagedCodeSecurity]
     public extern unsafe static std._Lockit* LockitCtor(std._Lockit* lockit, int kind);
 
+    [DllImport("msvcr90.dll", CallingConvention = CallingConvention.Cdecl)]
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
     [SuppressUnmanagedCodeSecurity]
     public extern unsafe static void DeleteArray(void* ptr);
 
+    [DllImport("msvcp90.dll", CallingConvention = CallingConvention.ThisCall)]
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
     [SuppressUnmanagedCodeSecurity]
     public extern unsafe static void IosBaseDtor(std.ios_base* ios);
@@ -29,6 +33,7 @@ internal partial class Module
     [SuppressUnmanagedCodeSecurity]
     public extern unsafe static D3DXMATRIX* D3DXMatrixRotationYawPitchRoll(D3DXMATRIX* pOut, float yaw, float pitch, float roll);
 
+    [DllImport("d3dx9_43.dll")]
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
     [SuppressUnmanagedCodeSecurity]
     public extern unsafe static D3DXMATRIX* D3DXMatrixTranslation(D3DXMATRIX* pOut, float x, float y, float z);
@@ -41,18 +46,22 @@ internal partial class Module
     [SuppressUnmanagedCodeSecurity]
     public extern unsafe static D3DXMATRIX* D3DXMatrixScaling(D3DXMATRIX* pOut, float sx, float sy, float sz);
 
+    [DllImport("msvcr90.dll", CallingConvention = CallingConvention.Cdecl)]
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
     [SuppressUnmanagedCodeSecurity]
     public extern unsafe static void* NewArray(uint size);
 
+    [DllImport("msvcp90.dll", CallingConvention = CallingConvention.ThisCall)]
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
     [SuppressUnmanagedCodeSecurity]
     public extern unsafe static void IosBaseClear(std.ios_base* ios, int state, bool reraise);
 
+    [DllImport("msvcp90.dll", CallingConvention = CallingConvention.ThisCall)]
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
     [SuppressUnmanagedCodeSecurity]
     public extern unsafe static void MutexLock(std._Mutex* mutex);
 
+    [DllImport("msvcp90.dll", CallingConvention = CallingConvention.ThisCall)]
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
     [SuppressUnmanagedCodeSecurity]
     public extern unsafe static void MutexUnlock(std._Mutex* mutex);
@@ -65,6 +74,7 @@ internal partial class Module
     [SuppressUnmanagedCodeSecurity]
     public extern unsafe static std._Locinfo* LocinfoCtor(std._Locinfo* info, sbyte* name);
 
+    [DllImport("msvcp90.dll", CallingConvention = CallingConvention.ThisCall)]
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
     [SuppressUnmanagedCodeSecurity]
     public extern unsafe static void MutexDtor(std._Mutex* mutex);
@@ -73,38 +83,47 @@ internal partial class Module
     [SuppressUnmanagedCodeSecurity]
     public extern unsafe static void FacetDtor(std.locale.facet* facet);
 
+    [DllImport("msvcr90.dll", CallingConvention = CallingConvention.ThisCall)]
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
     [SuppressUnmanagedCodeSecurity]
     public extern unsafe static bad_cast* BadCastCtor(bad_cast* ex, sbyte* message);
 
+    [DllImport("msvcp90.dll", CallingConvention = CallingConvention.ThisCall)]
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
     [SuppressUnmanagedCodeSecurity]
     public extern unsafe static std.locale.facet* LocaleGetFacet(std.locale* locale, uint id);
 
+    [DllImport("msvcp90.dll", CallingConvention = CallingConvention.Cdecl)]
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
     [SuppressUnmanagedCodeSecurity]
     public extern unsafe static void StringXlen(std._String_base* str);
 
+    [DllImport("msvcp90.dll", CallingConvention = CallingConvention.ThisCall)]
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
     [SuppressUnmanagedCodeSecurity]
     public extern unsafe static std.locale* LocaleCtor(std.locale* locale);
 
+    [DllImport("msvcp90.dll", CallingConvention = CallingConvention.ThisCall)]
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
     [SuppressUnmanagedCodeSecurity]
     public extern unsafe static std._Mutex* MutexCtor(std._Mutex* mutex);
 
+    [DllImport("msvcp90.dll", CallingConvention = CallingConvention.Cdecl)]
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
     [SuppressUnmanagedCodeSecurity]
     public extern unsafe static void StringXran(std._String_base* str);
 
+    [DllImport("msvcp90.dll", CallingConvention = CallingConvention.Cdecl)]
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
     [SuppressUnmanagedCodeSecurity]
     public extern unsafe static void IosBaseAddstd(std.ios_base* ios);
 
+    [DllImport("msvcp90.dll", CallingConvention = CallingConvention.ThisCall)]
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
     [SuppressUnmanagedCodeSecurity]
     public extern unsafe static void IosBaseInit(std.ios_base* ios);
 
+    [DllImport("msvcp90.dll", EntryPoint = "_Fiopen", CallingConvention = CallingConvention.Cdecl)]
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
     [SuppressUnmanagedCodeSecurity]
     public extern unsafe static _iobuf* Fiopen(sbyte* fileName, int mode, int protection);
@@ -113,6 +132,7 @@ internal partial class Module
     [SuppressUnmanagedCodeSecurity]
     public extern static int ShowCursor(int show);
 
+    [DllImport("d3d9.dll")]
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
     [SuppressUnmanagedCodeSecurity]
     public extern unsafe static IDirect3D9* Direct3DCreate9(uint sdkVersion);
@@ -129,6 +149,7 @@ internal partial class Module
     [SuppressUnmanagedCodeSecurity]
     public extern unsafe static D3DXVECTOR3* D3DXVec3Project(D3DXVECTOR3* pOut, D3DXVECTOR3* pV, _D3DVIEWPORT9* pViewport, D3DXMATRIX* pProjection, D3DXMATRIX* pView, D3DXMATRIX* pWorld);
 
+    [DllImport("d3dx9_43.dll")]
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
     [SuppressUnmanagedCodeSecurity]
     public extern unsafe static D3DXQUATERNION* D3DXQuaternionRotationMatrix(D3DXQUATERNION* pOut, D3DXMATRIX* pM);
@@ -169,6 +190,7 @@ internal partial class Module
     [SuppressUnmanagedCodeSecurity]
     public extern static int rand();
 
+    [DllImport("winmm.dll")]
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
     [SuppressUnmanagedCodeSecurity]
     public extern static uint timeGetTime();
@@ -185,14 +207,17 @@ internal partial class Module
     [SuppressUnmanagedCodeSecurity]
     public extern static void ThrowBadAlloc();
 
+    [DllImport("d3dx9_43.dll")]
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
     [SuppressUnmanagedCodeSecurity]
     public extern unsafe static int D3DXCreateSprite(IDirect3DDevice9* device, ID3DXSprite** ppSprite);
 
+    [DllImport("d3dx9_43.dll")]
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
     [SuppressUnmanagedCodeSecurity]
     public extern unsafe static int D3DXCreateTextureFromFileA(IDirect3DDevice9* device, sbyte* srcFile, IDirect3DTexture9** ppTexture);
 
+    [DllImport("d3dx9_43.dll")]
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
     [SuppressUnmanagedCodeSecurity]
     public extern unsafe static int D3DXLoadMeshFromXA(sbyte* fileName, uint options, IDirect3DDevice9* device, ID3DXBuffer** ppAdjacency, ID3DXBuffer** ppMaterials, ID3DXBuffer** ppEffectInstances, uint* pNumMaterials, ID3DXMesh** ppMesh);
@@ -234,26 +259,32 @@ internal partial class Module
     [SuppressUnmanagedCodeSecurity]
     public extern unsafe static int GetWindowRect(HWND__* hWnd, tagRECT* rect);
 
+    [DllImport("user32.dll")]
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
     [SuppressUnmanagedCodeSecurity]
     public extern unsafe static HWND__* CreateWindowExA(uint exStyle, sbyte* className, sbyte* windowName, uint style, int x, int y, int width, int height, HWND__* parent, HMENU__* menu, HINSTANCE__* instance, void* param);
 
+    [DllImport("user32.dll")]
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
     [SuppressUnmanagedCodeSecurity]
     public extern unsafe static int PostMessageA(HWND__* hWnd, uint msg, uint wParam, int lParam);
 
+    [DllImport("user32.dll")]
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
     [SuppressUnmanagedCodeSecurity]
     public extern unsafe static int DefWindowProcA(HWND__* hWnd, uint msg, uint wParam, int lParam);
 
+    [DllImport("kernel32.dll")]
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
     [SuppressUnmanagedCodeSecurity]
     public extern static void Sleep(uint milliseconds);
 
+    [DllImport("user32.dll")]
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
     [SuppressUnmanagedCodeSecurity]
     public extern unsafe static int PeekMessageA(tagMSG* msg, HWND__* hWnd, uint filterMin, uint filterMax, uint removeMessage);
 
+    [DllImport("winmm.dll")]
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
     [SuppressUnmanagedCodeSecurity]
     public extern static uint timeBeginPeriod(uint period);
@@ -262,6 +293,7 @@ internal partial class Module
     [SuppressUnmanagedCodeSecurity]
     public extern static void srand(uint seed);
 
+    [DllImport("user32.dll")]
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
     [SuppressUnmanagedCodeSecurity]
     public extern unsafe static ushort RegisterClassExA(tagWNDCLASSEXA* wndClass);

@@ -38,50 +38,63 @@ internal unsafe partial class Module {
     /// kc relies on memmove, whose standard contract allows the source and destination ranges to
     /// overlap.
     /// </summary>
+    [DllImport("msvcr90.dll", CallingConvention = CallingConvention.Cdecl)]
     [SuppressUnmanagedCodeSecurity]
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
     public static extern unsafe void* memmove(void* p0, void* p1, uint p2);
+    [DllImport("msvcr90.dll", CallingConvention = CallingConvention.Cdecl)]
     [SuppressUnmanagedCodeSecurity]
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
     public static extern _Ctypevec _Getctype();
     
+    [DllImport("msvcr90.dll", CallingConvention = CallingConvention.Cdecl)]
     [SuppressUnmanagedCodeSecurity]
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
     public static extern _Cvtvec _Getcvt();
+    [DllImport("msvcp90.dll", EntryPoint = "LockitDtor", CallingConvention = CallingConvention.ThisCall)]
     [SuppressUnmanagedCodeSecurity]
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
     public static extern unsafe void tm(std._Lockit* p0);
     
+    [DllImport("msvcp90.dll", EntryPoint = "LockitCtor", CallingConvention = CallingConvention.ThisCall)]
     [SuppressUnmanagedCodeSecurity]
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
     [SpecialName]
     public static extern unsafe std._Lockit* tn(std._Lockit* p0, int p1);
     
+    [DllImport("msvcr90.dll", CallingConvention = CallingConvention.Cdecl)]
     [SuppressUnmanagedCodeSecurity]
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
     public static extern unsafe void delete(void* p0);
     
+    [DllImport("msvcr90.dll", EntryPoint = "DeleteArray", CallingConvention = CallingConvention.Cdecl)]
     [SuppressUnmanagedCodeSecurity]
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
     public static extern unsafe void to(void* p0);
     
+    [DllImport("msvcr90.dll", CallingConvention = CallingConvention.Cdecl)]
     [SuppressUnmanagedCodeSecurity]
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
     public static extern unsafe void free(void* p0);
+    [DllImport("msvcp90.dll", EntryPoint = "IosBaseDtor", CallingConvention = CallingConvention.ThisCall)]
     [SuppressUnmanagedCodeSecurity]
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
     public static extern unsafe void tp(std.ios_base* p0);
     
+    [DllImport("msvcp90.dll", EntryPoint = "IosBaseClear", CallingConvention = CallingConvention.ThisCall)]
     [SuppressUnmanagedCodeSecurity]
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
     public static extern unsafe void tq(std.ios_base* p0, int p1, bool p2);
+    [DllImport("msvcp90.dll", EntryPoint = "MutexLock", CallingConvention = CallingConvention.ThisCall)]
     [SuppressUnmanagedCodeSecurity]
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
     public static extern unsafe void tr(std._Mutex* p0);
     
+    [DllImport("msvcp90.dll", EntryPoint = "MutexUnlock", CallingConvention = CallingConvention.ThisCall)]
     [SuppressUnmanagedCodeSecurity]
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
     public static extern unsafe void ts(std._Mutex* p0);
+    [DllImport("msvcr90.dll", CallingConvention = CallingConvention.Cdecl)]
     [SuppressUnmanagedCodeSecurity]
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
     public static extern unsafe void* @new(uint p0);
@@ -92,6 +105,7 @@ internal unsafe partial class Module {
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
     [SpecialName]
     public static extern unsafe std._Locinfo* tu(std._Locinfo* p0, SByte* p1);
+    [DllImport("msvcr90.dll", CallingConvention = CallingConvention.Cdecl)]
     [SuppressUnmanagedCodeSecurity]
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
     public static extern unsafe int _Tolower(
@@ -100,6 +114,7 @@ internal unsafe partial class Module {
         _Ctypevec* p1
     );
     
+    [DllImport("msvcr90.dll", CallingConvention = CallingConvention.Cdecl)]
     [SuppressUnmanagedCodeSecurity]
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
     public static extern unsafe int _Toupper(
@@ -107,6 +122,7 @@ internal unsafe partial class Module {
         
         _Ctypevec* p1
     );
+    [DllImport("msvcp90.dll", EntryPoint = "MutexDtor", CallingConvention = CallingConvention.ThisCall)]
     [SuppressUnmanagedCodeSecurity]
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
     public static extern unsafe void tv(std._Mutex* p0);
@@ -114,6 +130,7 @@ internal unsafe partial class Module {
     [SuppressUnmanagedCodeSecurity]
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
     public static extern unsafe void tw(std.locale.facet* p0);
+    [DllImport("msvcr90.dll")]
     [SuppressUnmanagedCodeSecurity]
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
     public static extern unsafe void _CxxThrowException(
@@ -122,16 +139,19 @@ internal unsafe partial class Module {
         _s__ThrowInfo* p1
     );
     
+    [DllImport("msvcr90.dll", EntryPoint = "BadCastCtor", CallingConvention = CallingConvention.ThisCall)]
     [SuppressUnmanagedCodeSecurity]
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
     [SpecialName]
     public static extern unsafe bad_cast* tx(bad_cast* p0, SByte* p1);
+    [DllImport("msvcp90.dll", EntryPoint = "LocaleGetFacet", CallingConvention = CallingConvention.ThisCall)]
     [SuppressUnmanagedCodeSecurity]
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
     public static extern unsafe std.locale.facet* ty(
         std.locale* p0,
         uint p1
     );
+    [DllImport("msvcp90.dll", EntryPoint = "StringXlen", CallingConvention = CallingConvention.Cdecl)]
     [SuppressUnmanagedCodeSecurity]
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
     public static extern unsafe void tz(std._String_base* p0);
@@ -166,6 +186,7 @@ internal unsafe partial class Module {
         int p2,
         void* p3
     );
+    [DllImport("msvcp90.dll", EntryPoint = "LocaleCtor", CallingConvention = CallingConvention.ThisCall)]
     [SuppressUnmanagedCodeSecurity]
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
     [SpecialName]
@@ -173,10 +194,12 @@ internal unsafe partial class Module {
         std.locale* p0
     );
     
+    [DllImport("msvcp90.dll", EntryPoint = "MutexCtor", CallingConvention = CallingConvention.ThisCall)]
     [SuppressUnmanagedCodeSecurity]
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
     [SpecialName]
     public static extern unsafe std._Mutex* ua(std._Mutex* p0);
+    [DllImport("msvcr90.dll", CallingConvention = CallingConvention.Cdecl)]
     [SuppressUnmanagedCodeSecurity]
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
     public static extern unsafe int setvbuf(
@@ -190,6 +213,7 @@ internal unsafe partial class Module {
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
     public static extern unsafe int fflush(_iobuf* p0);
     
+    [DllImport("msvcr90.dll", CallingConvention = CallingConvention.Cdecl)]
     [SuppressUnmanagedCodeSecurity]
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
     public static extern unsafe int ungetc(int p0, _iobuf* p1);
@@ -198,16 +222,20 @@ internal unsafe partial class Module {
     [return: MarshalAs(UnmanagedType.U1)]
     public static extern bool ub();
     
+    [DllImport("msvcp90.dll", EntryPoint = "StringXran", CallingConvention = CallingConvention.Cdecl)]
     [SuppressUnmanagedCodeSecurity]
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
     public static extern unsafe void uc(std._String_base* p0);
+    [DllImport("msvcp90.dll", EntryPoint = "IosBaseAddstd", CallingConvention = CallingConvention.Cdecl)]
     [SuppressUnmanagedCodeSecurity]
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
     public static extern unsafe void ue(std.ios_base* p0);
     
+    [DllImport("msvcp90.dll", EntryPoint = "IosBaseInit", CallingConvention = CallingConvention.ThisCall)]
     [SuppressUnmanagedCodeSecurity]
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
     public static extern unsafe void uf(std.ios_base* p0);
+    [DllImport("msvcp90.dll", EntryPoint = "_Fiopen", CallingConvention = CallingConvention.Cdecl)]
     [SuppressUnmanagedCodeSecurity]
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
     public static extern unsafe _iobuf* ug(
@@ -216,9 +244,11 @@ internal unsafe partial class Module {
         int p2
     );
     
+    [DllImport("msvcr90.dll", CallingConvention = CallingConvention.Cdecl)]
     [SuppressUnmanagedCodeSecurity]
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
     public static extern unsafe int fgetc(_iobuf* p0);
+    [DllImport("msvcr90.dll", CallingConvention = CallingConvention.Cdecl)]
     [SuppressUnmanagedCodeSecurity]
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
     public static extern unsafe uint fwrite(
@@ -250,6 +280,7 @@ internal unsafe partial class Module {
         
         long* p1
     );
+    [DllImport("msvcr90.dll", CallingConvention = CallingConvention.Cdecl)]
     [SuppressUnmanagedCodeSecurity]
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
     public static extern unsafe int fclose(_iobuf* p0);
@@ -257,9 +288,11 @@ internal unsafe partial class Module {
     [SuppressUnmanagedCodeSecurity]
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
     public static extern unsafe lconv* localeconv();
+    [DllImport("msvcr90.dll", EntryPoint = "NewArray", CallingConvention = CallingConvention.Cdecl)]
     [SuppressUnmanagedCodeSecurity]
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
     public static extern unsafe void* uh(uint p0);
+    [DllImport("msvcr90.dll", CallingConvention = CallingConvention.Cdecl)]
     [SuppressUnmanagedCodeSecurity]
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
     public static extern unsafe uint strlen(SByte* p0);
@@ -364,6 +397,7 @@ internal unsafe partial class Module {
     /// GetKeyState reports key state as seen by the thread's message queue. SysKeyGet uses it, so
     /// its results follow message processing and not the physical key at the moment of the call.
     /// </summary>
+    [DllImport("user32.dll")]
     [SuppressUnmanagedCodeSecurity]
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
     public static extern short GetKeyState(int p0);
@@ -379,6 +413,7 @@ internal unsafe partial class Module {
     /// GetAsyncKeyState reports whether the key is physically down at the moment of the call.
     /// checkkeyget tests bit 32768 of the result, which is the high bit of the returned short.
     /// </summary>
+    [DllImport("user32.dll")]
     [SuppressUnmanagedCodeSecurity]
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
     public static extern short GetAsyncKeyState(int p0);
@@ -387,10 +422,12 @@ internal unsafe partial class Module {
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
     public static extern unsafe HWND__* GetDlgItem(HWND__* p0, int p1);
     
+    [DllImport("user32.dll")]
     [SuppressUnmanagedCodeSecurity]
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
     public static extern unsafe int UpdateWindow(HWND__* p0);
     
+    [DllImport("user32.dll")]
     [SuppressUnmanagedCodeSecurity]
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
     public static extern unsafe int ShowWindow(HWND__* p0, int p1);
@@ -404,14 +441,17 @@ internal unsafe partial class Module {
         int p3
     );
     
+    [DllImport("user32.dll")]
     [SuppressUnmanagedCodeSecurity]
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
     public static extern void PostQuitMessage(int p0);
     
+    [DllImport("user32.dll")]
     [SuppressUnmanagedCodeSecurity]
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
     public static extern unsafe int DispatchMessageA(tagMSG* p0);
     
+    [DllImport("user32.dll")]
     [SuppressUnmanagedCodeSecurity]
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
     public static extern unsafe int TranslateMessage(tagMSG* p0);
@@ -2146,7 +2186,7 @@ internal unsafe partial class Module {
     {
         if (0 < ph(i))
         {
-            return (byte)**(sbyte***)((Byte*)i + 32);
+            return (byte)***(sbyte***)((Byte*)i + 32);
         }
         return nc(i);
     }
