@@ -88,14 +88,24 @@ iobuf *_Fiopen(const char *name, int mode, int protection)
     return NULL;
 }
 
+/* Frees the buffer that the FILE allocated itself, as another buffer takes its place. */
+static void free_own_buffer(iobuf *file)
+{
+    if (file->flag & OWNBUF)
+        free(file->base);
+    file->flag &= ~OWNBUF;
+}
+
 int setvbuf(iobuf *file, char *buffer, int mode, unsigned size)
 {
     if (mode == 4) {            /* _IONBF: one char at a time, in _charbuf */
+        free_own_buffer(file);
         file->bufsiz = 1;
         file->base = file->ptr = (char *)&file->charbuf;
     } else if (mode == 0 || mode == 0x40) {
         if (size < 2 || size > 0x7fffffff)
             return -1;
+        free_own_buffer(file);
         file->bufsiz = (int)size;
         if (buffer == NULL) {
             buffer = malloc(size);

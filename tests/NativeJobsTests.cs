@@ -264,6 +264,7 @@ public unsafe class NativeJobsTests
         var buffer = OpenFileBuffer(memory, TempFile("xyz"), out _iobuf* file);
         Assert.Equal(1, memory[84]);
         Assert.True(*(void**)(memory + 16) == (byte*)file + 8);
+        Assert.True(Module.FilebufSetbuf(buffer, null, 4096) == buffer);
         Assert.True(Module.FilebufSetbuf(buffer, null, 0) == buffer);
         Assert.True(Module.nw(buffer, null, 1) == null);
         std.locale locale;
