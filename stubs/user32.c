@@ -117,11 +117,12 @@ int WINAPI DefWindowProcA(Window *window, unsigned message, unsigned wp, int lp)
     return 0;
 }
 
-/* Turns what standard input holds now into key messages for the newest window. */
+/* Turns what standard input holds now into key messages for the newest window, as far as the
+ * queue has room for a key's two messages; the rest waits in the input for a later call. */
 static void read_keys(void)
 {
     struct pollfd input = { 0, POLLIN, 0 };
-    while (!input_ended && newest_window && poll(&input, 1, 0) > 0) {
+    while (!input_ended && newest_window && queue_tail - queue_head <= 254 && poll(&input, 1, 0) > 0) {
         unsigned char typed;
         if (read(0, &typed, 1) != 1) {
             input_ended = 1;

@@ -38,6 +38,18 @@ public class StartTests
     }
 
     [Fact]
+    public void EscapeAfterMoreKeysThanTheQueueHoldsStillQuits()
+    {
+        using var program = Start();
+        program.StandardInput.Write(new string('a', 150) + "\u001b");
+        program.StandardInput.Flush();
+        bool exited = program.WaitForExit(10000);
+        if (!exited) program.Kill();
+        Assert.True(exited);
+        Assert.Equal(0, program.ExitCode);
+    }
+
+    [Fact]
     public void AnotherKeyLeavesItRunningUntilTheInputEnds()
     {
         using var program = Start();
