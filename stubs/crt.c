@@ -88,7 +88,7 @@ iobuf *_Fiopen(const char *name, int mode, int protection)
     return NULL;
 }
 
-/* Frees the buffer that the FILE allocated itself, as another buffer takes its place. */
+/* Frees the buffer that the FILE allocated itself, as another buffer takes its place or the FILE closes. */
 static void free_own_buffer(iobuf *file)
 {
     if (file->flag & OWNBUF)
@@ -164,8 +164,7 @@ unsigned fwrite(const void *buffer, unsigned size, unsigned count, iobuf *file)
 int fclose(iobuf *file)
 {
     int result = close(file->file);
-    if (file->flag & OWNBUF)
-        free(file->base);
+    free_own_buffer(file);
     free(file);
     return result == 0 ? 0 : -1;
 }
