@@ -724,7 +724,7 @@ internal partial class Module
 
     public static unsafe std.o* IstreamGet(std.o* self, sbyte* _Ch)
     {
-        int meta = ni(self);
+        int meta = IstreamGet(self);
         if (-1 != meta)
         {
             *_Ch = (sbyte)meta;
@@ -1315,7 +1315,7 @@ internal partial class Module
 
     public static unsafe void FloorDateDtor(FLOOR_DATE* self)
     {
-        td((Load_Texture*)((byte*)self + 4));
+        LoadTextureRelease((Load_Texture*)((byte*)self + 4));
     }
 
     public static void EndGameDraw()
@@ -1344,7 +1344,7 @@ internal partial class Module
 
     public static unsafe void* LoadTextureDelete(Load_Texture* self, uint flags)
     {
-        td(self);
+        LoadTextureRelease(self);
         if ((flags & 1u) != 0u)
         {
             delete(self);
@@ -1387,7 +1387,7 @@ internal partial class Module
 
     public static unsafe void LoadXFileDtor(Load_XFile* self)
     {
-        sr(self);
+        LoadXFileRelease(self);
     }
 
     public static unsafe void BillBoardSettingSetBillBoard(BillBoard_Setting* self, D3DXMATRIX vp)
@@ -1716,12 +1716,12 @@ internal partial class Module
 
     public static unsafe HWND__* Get_My_hWnd()
     {
-        return jx;
+        return g_hWnd;
     }
 
     public static int Get_My_Screenmode()
     {
-        return jy;
+        return g_Screenmode;
     }
 
     public static unsafe int WndProc(HWND__* hWnd, uint msg, uint wp, int lp)
@@ -1741,8 +1741,8 @@ internal partial class Module
         return DefWindowProcA(hWnd, msg, wp, lp);
     }
 
-    public static unsafe HWND__* jx;
-    public static int jy;
+    public static unsafe HWND__* g_hWnd;
+    public static int g_Screenmode;
     public static unsafe IDirect3DDevice9* g_pD3DDevice;
     public static unsafe ID3DXSprite* g_lpD3DXSprite;
     public static float g_FrameTime;
@@ -1763,20 +1763,20 @@ internal partial class Module
             fields[2] = (int)Marshal.GetFunctionPointerForDelegate(windowProcedure);
             fields[10] = (int)className;
             RegisterClassExA(&windowClass);
-            jx = CreateWindowExA(0u, (sbyte*)className, (sbyte*)className, 13565952u, 0, 0, 640, 480, null, null, null, null);
+            g_hWnd = CreateWindowExA(0u, (sbyte*)className, (sbyte*)className, 13565952u, 0, 0, 640, 480, null, null, null, null);
         }
-        jy = 0;
-        ShowWindow(jx, 1);
-        UpdateWindow(jx);
+        g_Screenmode = 0;
+        ShowWindow(g_hWnd, 1);
+        UpdateWindow(g_hWnd);
 
         IDirect3D9* direct3D = Direct3DCreate9(32u);
         int* presentParameters = stackalloc int[14];
         presentParameters[6] = 1;
-        presentParameters[7] = (int)jx;
+        presentParameters[7] = (int)g_hWnd;
         presentParameters[8] = 1;
         IDirect3DDevice9* device = null;
         var createDevice = (delegate* unmanaged[Stdcall]<IDirect3D9*, uint, int, HWND__*, uint, int*, IDirect3DDevice9**, int>)(*(void***)direct3D)[16];
-        createDevice(direct3D, 0u, 1, jx, 32u, presentParameters, &device);
+        createDevice(direct3D, 0u, 1, g_hWnd, 32u, presentParameters, &device);
         g_pD3DDevice = device;
         ID3DXSprite* sprite = null;
         D3DXCreateSprite(device, &sprite);
@@ -1818,7 +1818,7 @@ internal partial class Module
         return release(unknown);
     }
 
-    public static unsafe int ni(std.o* self)
+    public static unsafe int IstreamGet(std.o* self)
     {
         std.af* ios = (std.af*)((byte*)self + (*(int**)self)[1]);
         int meta = -1;
@@ -1854,7 +1854,7 @@ internal partial class Module
         return meta;
     }
 
-    public static unsafe void td(Load_Texture* self)
+    public static unsafe void LoadTextureRelease(Load_Texture* self)
     {
         IUnknown* texture = *(IUnknown**)self;
         if (texture != null)
@@ -1864,7 +1864,7 @@ internal partial class Module
         *(int*)self = 0;
     }
 
-    public static unsafe void sr(Load_XFile* self)
+    public static unsafe void LoadXFileRelease(Load_XFile* self)
     {
         int[] comOffsets = { 0, 4, 8, 16 };
         foreach (int offset in comOffsets)

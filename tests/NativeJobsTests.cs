@@ -298,7 +298,7 @@ public unsafe class NativeJobsTests
         Assert.Equal("hii", read.ToString());
         Assert.Equal(3, Module.IosRdstate((std.ios_base*)ios));
         Assert.Equal(0, *(int*)(stream + 4));
-        Assert.Equal(-1, Module.ni((std.o*)stream));
+        Assert.Equal(-1, Module.IstreamGet((std.o*)stream));
         Module.StreamTVbaseDtor((std.t*)stream);
         Assert.Equal(0, *(int*)(stream + 8 + 88));
 
