@@ -470,7 +470,7 @@ internal partial class Module
     {
         int impl = *(int*)_Right;
         *(int*)self = impl;
-        kp(impl);
+        FacetIncref(impl);
         return self;
     }
 
@@ -500,7 +500,7 @@ internal partial class Module
             {
                 if (memory != null)
                 {
-                    facet = (std.i*)li((std.o*)memory, 0, false, 0u);
+                    facet = (std.i*)CtypeCtor((std.o*)memory, 0, false, 0u);
                 }
                 constructed = true;
             }
@@ -656,8 +656,8 @@ internal partial class Module
     public static unsafe void StreamTVbaseDtor(std.t* self)
     {
         std.t* stream = (std.t*)((byte*)self + 100);
-        nm((std.v*)stream);
-        mo((std.ad*)stream);
+        IfstreamDtor((std.v*)stream);
+        IosDtor((std.ad*)stream);
     }
 
     public static unsafe void PackMemLoadDtor(PackMemLoad* self)
@@ -684,7 +684,7 @@ internal partial class Module
         *(int*)((byte*)self + 24) = 15;
         *(int*)((byte*)self + 20) = 0;
         *(sbyte*)((byte*)self + 4) = 0;
-        oq((std.j*)self, (std.j*)_Right, 0u, uint.MaxValue);
+        StringAssign((std.j*)self, (std.j*)_Right, 0u, uint.MaxValue);
         return self;
     }
 
@@ -740,13 +740,13 @@ internal partial class Module
     public static unsafe int StreambufSnextc(std.ag* self)
     {
         int result;
-        if (-1 == pg(self))
+        if (-1 == StreambufSbumpc(self))
         {
             result = -1;
         }
         else
         {
-            result = mx(self);
+            result = StreambufSgetc(self);
         }
         return result;
     }
@@ -775,7 +775,7 @@ internal partial class Module
     {
         *(int*)result = _BADOFF;
         *(long*)((byte*)result + 8) = _Fpz;
-        *(int*)((byte*)result + 16) = ep;
+        *(int*)((byte*)result + 16) = _Stz;
         return result;
     }
 
@@ -783,7 +783,7 @@ internal partial class Module
     {
         *(int*)result = _BADOFF;
         *(long*)((byte*)result + 8) = _Fpz;
-        *(int*)((byte*)result + 16) = ep;
+        *(int*)((byte*)result + 16) = _Stz;
         return result;
     }
 
@@ -825,7 +825,7 @@ internal partial class Module
 
     public static unsafe void FilebufImbue(std.ah* self, std.locale* _Loc)
     {
-        pv(self, sq(_Loc));
+        FilebufInitcvt(self, UseCodecvtFacet(_Loc));
     }
 
     public static unsafe int FposToOffset(std.s* self)
@@ -854,7 +854,7 @@ internal partial class Module
         *(int*)((byte*)self + 24) = 15;
         *(int*)((byte*)self + 20) = 0;
         *(sbyte*)((byte*)self + 4) = 0;
-        oq((std.j*)self, _Count, _Ch);
+        StringAssign((std.j*)self, _Count, _Ch);
         return self;
     }
 
@@ -919,14 +919,14 @@ internal partial class Module
     public static unsafe std.ah* FilebufClose(std.ah* self)
     {
         _iobuf* file = *(_iobuf**)((byte*)self + 88);
-        if (file != null && pu(self) && fclose(file) == 0)
+        if (file != null && FilebufEndwrite(self) && fclose(file) == 0)
         {
             *(sbyte*)((byte*)self + 84) = 0;
             *(sbyte*)((byte*)self + 76) = 0;
-            ra((std.ag*)self);
+            StreambufInit((std.ag*)self);
             *(void**)((byte*)self + 88) = null;
-            *(int*)((byte*)self + 80) = cr;
-            *(int*)((byte*)self + 64) = cr;
+            *(int*)((byte*)self + 80) = _Stinit;
+            *(int*)((byte*)self + 64) = _Stinit;
             *(int*)((byte*)self + 60) = 0;
             return self;
         }
@@ -937,7 +937,7 @@ internal partial class Module
     {
         *(int*)self = _Off;
         *(long*)((byte*)self + 8) = _Fpz;
-        *(int*)((byte*)self + 16) = ep;
+        *(int*)((byte*)self + 16) = _Stz;
         return self;
     }
 
@@ -1007,7 +1007,7 @@ internal partial class Module
         IosBaseInit((std.ios_base*)self);
         *(std.ag**)((byte*)self + 40) = _Strbuf;
         *(void**)((byte*)self + 44) = null;
-        *(sbyte*)((byte*)self + 48) = sb((std.ad*)self, 32);
+        *(sbyte*)((byte*)self + 48) = IosWiden((std.ad*)self, 32);
         if (*(void**)((byte*)self + 40) == null)
         {
             int state = *(int*)((byte*)self + 8) | 4;
@@ -1032,7 +1032,7 @@ internal partial class Module
     {
         *(bool*)((byte*)self + 84) = _Which == 1;
         *(sbyte*)((byte*)self + 76) = 0;
-        ra((std.ag*)self);
+        StreambufInit((std.ag*)self);
         if (_File != null)
         {
             sbyte** buffer = (sbyte**)((byte*)_File + 8);
@@ -1045,8 +1045,8 @@ internal partial class Module
             *(_iobuf**)((byte*)self + 52) = count;
         }
         *(_iobuf**)((byte*)self + 88) = _File;
-        *(int*)((byte*)self + 80) = cr;
-        *(int*)((byte*)self + 64) = cr;
+        *(int*)((byte*)self + 80) = _Stinit;
+        *(int*)((byte*)self + 64) = _Stinit;
         *(int*)((byte*)self + 60) = 0;
     }
 
@@ -1108,7 +1108,7 @@ internal partial class Module
             {
                 if (memory != null)
                 {
-                    facet = tb(memory, 0u);
+                    facet = CodecvtCtor(memory, 0u);
                 }
                 constructed = true;
             }
@@ -1414,8 +1414,8 @@ internal partial class Module
     public static unsafe void StreamCaVbaseDtor(std.ca* self)
     {
         std.ca* stream = (std.ca*)((byte*)self + 96);
-        oa((std.w*)stream);
-        mo((std.ad*)stream);
+        OfstreamDtor((std.w*)stream);
+        IosDtor((std.ad*)stream);
     }
 
     public static unsafe sbyte IosFill(std.af* self)
@@ -1560,7 +1560,7 @@ internal partial class Module
         *(int*)((byte*)result + 20) = 0;
         *(sbyte*)((byte*)result + 4) = 0;
         uint length = strlen(name);
-        oq((std.j*)result, name, length);
+        StringAssign((std.j*)result, name, length);
         return result;
     }
 
@@ -1571,7 +1571,7 @@ internal partial class Module
         *(int*)((byte*)result + 20) = 0;
         *(sbyte*)((byte*)result + 4) = 0;
         uint length = strlen(name);
-        oq((std.j*)result, name, length);
+        StringAssign((std.j*)result, name, length);
         return result;
     }
 
@@ -1581,7 +1581,7 @@ internal partial class Module
         *(int*)((byte*)self + 20) = 0;
         *(sbyte*)((byte*)self + 4) = 0;
         uint length = strlen(_Ptr);
-        oq((std.j*)self, _Ptr, length);
+        StringAssign((std.j*)self, _Ptr, length);
         return self;
     }
 
@@ -1595,7 +1595,7 @@ internal partial class Module
     public static unsafe void IstreambufIteratorInc(std.cd* self)
     {
         std.ag* buffer = *(std.ag**)self;
-        if (buffer != null && -1 != pg(buffer))
+        if (buffer != null && -1 != StreambufSbumpc(buffer))
         {
             *(sbyte*)((byte*)self + 4) = 0;
         }
@@ -1612,7 +1612,7 @@ internal partial class Module
         std.ag* buffer = *(std.ag**)self;
         if (buffer != null)
         {
-            int meta = mx(buffer);
+            int meta = StreambufSgetc(buffer);
             if (-1 != meta)
             {
                 *(sbyte*)((byte*)self + 5) = (sbyte)meta;
@@ -1638,7 +1638,7 @@ internal partial class Module
             {
                 if (memory != null)
                 {
-                    facet = (std.cc*)sz((std.ac*)memory, 0u);
+                    facet = (std.cc*)NumPutCtor((std.ac*)memory, 0u);
                 }
                 constructed = true;
             }
@@ -1665,7 +1665,7 @@ internal partial class Module
             {
                 if (memory != null)
                 {
-                    facet = (std.ce*)ta((std.af*)memory, 0u);
+                    facet = (std.ce*)NumGetCtor((std.af*)memory, 0u);
                 }
                 constructed = true;
             }
@@ -1831,14 +1831,14 @@ internal partial class Module
         }
         if (IosGood((std.ios_base*)ios))
         {
-            meta = mx(buffer);
+            meta = StreambufSgetc(buffer);
             if (meta == -1)
             {
                 state = 1;
             }
             else
             {
-                pg(buffer);
+                StreambufSbumpc(buffer);
                 *(int*)((byte*)self + 4) = 1;
             }
         }

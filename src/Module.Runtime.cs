@@ -5,9 +5,9 @@
  * fixed byte offsets, and pointers are stored in 4-byte int fields, so every layout assumes a
  * 32-bit process. Key input flows in two ways. SysKeyGet and jz move a caller-owned int through a
  * pressed, held and released cycle, and they must be called once per frame for each key.
- * checkkeyget scans key codes and reports the first one that is down. Keyload objects keep five
- * int bindings at offsets 0 to 16 and one extra int at offset 20, which md, th, ti, tj and tk read
- * and write.
+ * checkkeyget scans key codes and reports the first one that is down. Keyload objects keep five int
+ * bindings at offsets 0 to 16 and one extra int at offset 20, which md, th, KeyloadSetKey, tj and
+ * KeyloadSetLastKey read and write.
  */
 using System;
 using System.Runtime.CompilerServices;
@@ -51,60 +51,21 @@ internal unsafe partial class Module {
     [SuppressUnmanagedCodeSecurity]
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
     public static extern _Cvtvec _Getcvt();
-    [DllImport("msvcp90.dll", EntryPoint = "LockitDtor", CallingConvention = CallingConvention.ThisCall)]
-    [SuppressUnmanagedCodeSecurity]
-    [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
-    public static extern unsafe void tm(std._Lockit* p0);
-    
-    [DllImport("msvcp90.dll", EntryPoint = "LockitCtor", CallingConvention = CallingConvention.ThisCall)]
-    [SuppressUnmanagedCodeSecurity]
-    [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
-    [SpecialName]
-    public static extern unsafe std._Lockit* tn(std._Lockit* p0, int p1);
     
     [DllImport("msvcr90.dll", CallingConvention = CallingConvention.Cdecl)]
     [SuppressUnmanagedCodeSecurity]
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
     public static extern unsafe void delete(void* p0);
     
-    [DllImport("msvcr90.dll", EntryPoint = "DeleteArray", CallingConvention = CallingConvention.Cdecl)]
-    [SuppressUnmanagedCodeSecurity]
-    [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
-    public static extern unsafe void to(void* p0);
-    
     [DllImport("msvcr90.dll", CallingConvention = CallingConvention.Cdecl)]
     [SuppressUnmanagedCodeSecurity]
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
     public static extern unsafe void free(void* p0);
-    [DllImport("msvcp90.dll", EntryPoint = "IosBaseDtor", CallingConvention = CallingConvention.ThisCall)]
-    [SuppressUnmanagedCodeSecurity]
-    [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
-    public static extern unsafe void tp(std.ios_base* p0);
     
-    [DllImport("msvcp90.dll", EntryPoint = "IosBaseClear", CallingConvention = CallingConvention.ThisCall)]
-    [SuppressUnmanagedCodeSecurity]
-    [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
-    public static extern unsafe void tq(std.ios_base* p0, int p1, bool p2);
-    [DllImport("msvcp90.dll", EntryPoint = "MutexLock", CallingConvention = CallingConvention.ThisCall)]
-    [SuppressUnmanagedCodeSecurity]
-    [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
-    public static extern unsafe void tr(std._Mutex* p0);
-    
-    [DllImport("msvcp90.dll", EntryPoint = "MutexUnlock", CallingConvention = CallingConvention.ThisCall)]
-    [SuppressUnmanagedCodeSecurity]
-    [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
-    public static extern unsafe void ts(std._Mutex* p0);
     [DllImport("msvcr90.dll", CallingConvention = CallingConvention.Cdecl)]
     [SuppressUnmanagedCodeSecurity]
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
     public static extern unsafe void* @new(uint p0);
-    [SuppressUnmanagedCodeSecurity]
-    [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
-    public static extern unsafe void tt(std._Locinfo* p0);
-    [SuppressUnmanagedCodeSecurity]
-    [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
-    [SpecialName]
-    public static extern unsafe std._Locinfo* tu(std._Locinfo* p0, SByte* p1);
     [DllImport("msvcr90.dll", CallingConvention = CallingConvention.Cdecl)]
     [SuppressUnmanagedCodeSecurity]
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
@@ -122,14 +83,7 @@ internal unsafe partial class Module {
         
         _Ctypevec* p1
     );
-    [DllImport("msvcp90.dll", EntryPoint = "MutexDtor", CallingConvention = CallingConvention.ThisCall)]
-    [SuppressUnmanagedCodeSecurity]
-    [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
-    public static extern unsafe void tv(std._Mutex* p0);
     
-    [SuppressUnmanagedCodeSecurity]
-    [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
-    public static extern unsafe void tw(std.locale.facet* p0);
     [DllImport("msvcr90.dll")]
     [SuppressUnmanagedCodeSecurity]
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
@@ -138,23 +92,6 @@ internal unsafe partial class Module {
         
         _s__ThrowInfo* p1
     );
-    
-    [DllImport("msvcr90.dll", EntryPoint = "BadCastCtor", CallingConvention = CallingConvention.ThisCall)]
-    [SuppressUnmanagedCodeSecurity]
-    [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
-    [SpecialName]
-    public static extern unsafe bad_cast* tx(bad_cast* p0, SByte* p1);
-    [DllImport("msvcp90.dll", EntryPoint = "LocaleGetFacet", CallingConvention = CallingConvention.ThisCall)]
-    [SuppressUnmanagedCodeSecurity]
-    [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
-    public static extern unsafe std.locale.facet* ty(
-        std.locale* p0,
-        uint p1
-    );
-    [DllImport("msvcp90.dll", EntryPoint = "StringXlen", CallingConvention = CallingConvention.Cdecl)]
-    [SuppressUnmanagedCodeSecurity]
-    [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
-    public static extern unsafe void tz(std._String_base* p0);
     
     [SuppressUnmanagedCodeSecurity]
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
@@ -186,19 +123,7 @@ internal unsafe partial class Module {
         int p2,
         void* p3
     );
-    [DllImport("msvcp90.dll", EntryPoint = "LocaleCtor", CallingConvention = CallingConvention.ThisCall)]
-    [SuppressUnmanagedCodeSecurity]
-    [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
-    [SpecialName]
-    public static extern unsafe std.locale* kt(
-        std.locale* p0
-    );
     
-    [DllImport("msvcp90.dll", EntryPoint = "MutexCtor", CallingConvention = CallingConvention.ThisCall)]
-    [SuppressUnmanagedCodeSecurity]
-    [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
-    [SpecialName]
-    public static extern unsafe std._Mutex* ua(std._Mutex* p0);
     [DllImport("msvcr90.dll", CallingConvention = CallingConvention.Cdecl)]
     [SuppressUnmanagedCodeSecurity]
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
@@ -217,32 +142,6 @@ internal unsafe partial class Module {
     [SuppressUnmanagedCodeSecurity]
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
     public static extern unsafe int ungetc(int p0, _iobuf* p1);
-    [SuppressUnmanagedCodeSecurity]
-    [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
-    [return: MarshalAs(UnmanagedType.U1)]
-    public static extern bool ub();
-    
-    [DllImport("msvcp90.dll", EntryPoint = "StringXran", CallingConvention = CallingConvention.Cdecl)]
-    [SuppressUnmanagedCodeSecurity]
-    [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
-    public static extern unsafe void uc(std._String_base* p0);
-    [DllImport("msvcp90.dll", EntryPoint = "IosBaseAddstd", CallingConvention = CallingConvention.Cdecl)]
-    [SuppressUnmanagedCodeSecurity]
-    [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
-    public static extern unsafe void ue(std.ios_base* p0);
-    
-    [DllImport("msvcp90.dll", EntryPoint = "IosBaseInit", CallingConvention = CallingConvention.ThisCall)]
-    [SuppressUnmanagedCodeSecurity]
-    [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
-    public static extern unsafe void uf(std.ios_base* p0);
-    [DllImport("msvcp90.dll", EntryPoint = "_Fiopen", CallingConvention = CallingConvention.Cdecl)]
-    [SuppressUnmanagedCodeSecurity]
-    [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
-    public static extern unsafe _iobuf* ug(
-        SByte* p0,
-        int p1,
-        int p2
-    );
     
     [DllImport("msvcr90.dll", CallingConvention = CallingConvention.Cdecl)]
     [SuppressUnmanagedCodeSecurity]
@@ -288,10 +187,6 @@ internal unsafe partial class Module {
     [SuppressUnmanagedCodeSecurity]
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
     public static extern unsafe lconv* localeconv();
-    [DllImport("msvcr90.dll", EntryPoint = "NewArray", CallingConvention = CallingConvention.Cdecl)]
-    [SuppressUnmanagedCodeSecurity]
-    [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
-    public static extern unsafe void* uh(uint p0);
     [DllImport("msvcr90.dll", CallingConvention = CallingConvention.Cdecl)]
     [SuppressUnmanagedCodeSecurity]
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
@@ -553,14 +448,15 @@ internal unsafe partial class Module {
         return *(_Left) == *(_Right);
     }
     /// <summary>
-    /// Always returns -1, the value the end-of-input checks in my, sk and sl compare against.
+    /// Always returns -1, the value the end-of-input checks in my, IstreambufIteratorInc and
+    /// IstreambufIteratorPeek compare against.
     /// </summary>
     public static Int32 kh()
     {
         return -1;
     }
     [SpecialName]
-    public static unsafe std.h* ki(std.h* i, std.h* __unnamed000)
+    public static unsafe std.h* EmptyCopy(std.h* i, std.h* __unnamed000)
     {
         return i;
     }
@@ -604,7 +500,7 @@ internal unsafe partial class Module {
     }
     /// <summary>
     /// Copies the pointer-sized first field of _Right into i, so both objects then share the same
-    /// impl pointer. That pointer is then passed to kp as an int.
+    /// impl pointer. That pointer is then passed to FacetIncref as an int.
     /// </summary>
     [SpecialName]
     public static unsafe std.locale* kt(std.locale* i, std.locale* _Right)
@@ -613,7 +509,7 @@ internal unsafe partial class Module {
         void* self = (std.locale*)i;
         *(void**)self = *(void**)right;
         void* impl = *(void**)right;
-        kp((int)impl);
+        FacetIncref((int)impl);
         return i;
     }
     /// <summary>
@@ -640,20 +536,20 @@ internal unsafe partial class Module {
     {
         if (_Ppf != null && *(int*)_Ppf == 0)
         {
-            // Allocates 24 bytes and then constructs with li. If @new returns null, null is stored
-            // in the slot and no exception is raised here.
+            // Allocates 24 bytes and then constructs with CtypeCtor. If @new returns null, null is
+            // stored in the slot and no exception is raised here.
             void* memory = @new(24u);
             std.o* i = (std.o*)memory;
-            // The constructed flag is set only after li returns. If li throws, the finally block
-            // sees false, deletes the raw 24 bytes, and lets the exception continue with the slot
-            // still empty.
+            // The constructed flag is set only after CtypeCtor returns. If CtypeCtor throws, the
+            // finally block sees false, deletes the raw 24 bytes, and lets the exception continue
+            // with the slot still empty.
             bool constructed = false;
             std.o* facet;
             try
             {
                 if (i != null)
                 {
-                    facet = li(i, 0, false, 0u);
+                    facet = CtypeCtor(i, 0, false, 0u);
                 }
                 else
                 {
@@ -674,9 +570,10 @@ internal unsafe partial class Module {
     }
     /// <summary>
     /// Releases the pointer at offset 16 according to the sign of the int at offset 20: positive
-    /// means free, negative means to. Zero leaves the pointer untouched because it is not owned.
+    /// means free, negative means DeleteArray. Zero leaves the pointer untouched because it is not
+    /// owned.
     /// </summary>
-    public static unsafe void lm(std.o* i)
+    public static unsafe void CtypeTidy(std.o* i)
     {
         int* mode = (int*)((Byte*)i + 20);
         if (0 < *(mode))
@@ -687,7 +584,7 @@ internal unsafe partial class Module {
         {
             if (*(mode) < 0)
             {
-                to((void*)*(int*)((Byte*)i + 16));
+                DeleteArray((void*)*(int*)((Byte*)i + 16));
             }
         }
     }
@@ -695,7 +592,7 @@ internal unsafe partial class Module {
     /// Lower-cases one char using the _Ctypevec stored at offset 8. The char goes through byte
     /// first, so values 128 to 255 reach _Tolower as positive ints and not negative ones.
     /// </summary>
-    public static unsafe sbyte ln(std.o* i, sbyte _Ch)
+    public static unsafe sbyte CtypeToLower(std.o* i, sbyte _Ch)
     {
         return (sbyte)_Tolower((byte)_Ch, (_Ctypevec*)((Byte*)i + 8));
     }
@@ -703,7 +600,7 @@ internal unsafe partial class Module {
     /// Lower-cases the half-open range [_First, _Last) in place and returns _Last. If the range is
     /// empty, _First comes back unchanged and nothing is written.
     /// </summary>
-    public static unsafe sbyte* ln(std.o* i, sbyte* _First, sbyte* _Last)
+    public static unsafe sbyte* CtypeToLower(std.o* i, sbyte* _First, sbyte* _Last)
     {
         if (_First != _Last)
         {
@@ -720,16 +617,17 @@ internal unsafe partial class Module {
         return _First;
     }
     /// <summary>
-    /// Upper-cases one char with the table at offset 8, using the same byte widening as ln.
+    /// Upper-cases one char with the table at offset 8, using the same byte widening as
+    /// CtypeToLower.
     /// </summary>
-    public static unsafe sbyte lo(std.o* i, sbyte _Ch)
+    public static unsafe sbyte CtypeToUpper(std.o* i, sbyte _Ch)
     {
         return (sbyte)_Toupper((byte)_Ch, (_Ctypevec*)((Byte*)i + 8));
     }
     /// <summary>
     /// Upper-cases [_First, _Last) in place and returns _Last. An empty range is left alone.
     /// </summary>
-    public static unsafe sbyte* lo(std.o* i, sbyte* _First, sbyte* _Last)
+    public static unsafe sbyte* CtypeToUpper(std.o* i, sbyte* _First, sbyte* _Last)
     {
         if (_First != _Last)
         {
@@ -746,14 +644,14 @@ internal unsafe partial class Module {
         return _First;
     }
     /// <summary>
-    /// Returns _Byte unchanged. lr likewise returns _Ch and ignores its default argument, so char
-    /// conversion here is an identity.
+    /// Returns _Byte unchanged. CtypeNarrow likewise returns _Ch and ignores its default argument,
+    /// so char conversion here is an identity.
     /// </summary>
-    public static unsafe sbyte lq(std.o* i, sbyte _Byte)
+    public static unsafe sbyte CtypeWiden(std.o* i, sbyte _Byte)
     {
         return _Byte;
     }
-    public static unsafe sbyte lr(
+    public static unsafe sbyte CtypeNarrow(
         std.o* i,
         sbyte  _Ch,
         sbyte  __unnamed001
@@ -845,41 +743,41 @@ internal unsafe partial class Module {
         return i;
     }
     /// <summary>
-    /// Passes the sub-object at offset 100 first to nm and then to mo. mh follows the same pattern
-    /// at offset 96 with oa.
+    /// Passes the sub-object at offset 100 first to IfstreamDtor and then to IosDtor.
+    /// StreamCaVbaseDtor follows the same pattern at offset 96 with OfstreamDtor.
     /// </summary>
-    public static unsafe void mf(std.v* i)
+    public static unsafe void StreamTVbaseDtor(std.v* i)
     {
         std.v* stream = (std.v*)((Byte*)i + 100);
-        nm(stream);
-        mo((std.ad*)stream);
+        IfstreamDtor(stream);
+        IosDtor((std.ad*)stream);
     }
-    public static unsafe void mh(std.w* i)
+    public static unsafe void StreamCaVbaseDtor(std.w* i)
     {
         std.w* stream = (std.w*)((Byte*)i + 96);
-        oa(stream);
-        mo((std.ad*)stream);
+        OfstreamDtor(stream);
+        IosDtor((std.ad*)stream);
     }
     /// <summary>
     /// Copy-style constructor. It first puts i into the empty small state (capacity 15, length 0,
-    /// NUL at offset 4) so that i is a valid empty string before oq is called.
+    /// NUL at offset 4) so that i is a valid empty string before StringAssign is called.
     /// </summary>
     [SpecialName]
-    public static unsafe std.j* mi(std.j* i, std.j* _Right)
+    public static unsafe std.j* StringCtor(std.j* i, std.j* _Right)
     {
         *(int*)((Byte*)i + 24) = 15;
         *(int*)((Byte*)i + 20) = 0;
         *(sbyte*)((Byte*)i + 4) = 0;
         // Passes _Right with a start of 0 and a count of uint.MaxValue, the largest count that can
         // be asked for.
-        oq(i, _Right, 0u, uint.MaxValue);
+        StringAssign(i, _Right, 0u, uint.MaxValue);
         return i;
     }
     /// <summary>
     /// Frees the heap buffer when capacity is 16 or more, then resets to the empty small state. The
     /// reset stops a second call from deleting the same pointer again.
     /// </summary>
-    public static unsafe void mj(std.j* i)
+    public static unsafe void StringDtor(std.j* i)
     {
         int* capacity = (int*)((Byte*)i + 24);
         // With capacity 15 or less, the characters live inside the object at offset 4 (16 bytes,
@@ -896,14 +794,14 @@ internal unsafe partial class Module {
     /// <summary>
     /// Returns the length stored at offset 20, which does not count the terminating NUL.
     /// </summary>
-    public static unsafe uint mk(std.j* i)
+    public static unsafe uint StringSize(std.j* i)
     {
         return (uint)*(int*)((Byte*)i + 20);
     }
     /// <summary>
     /// Adds _State to the current state word at offset 8. It does nothing at all when _State is 0.
     /// </summary>
-    public static unsafe void mp(
+    public static unsafe void IosSetstate(
         std.ad* i,
         int     _State,
         [MarshalAs(UnmanagedType.U1)]
@@ -915,7 +813,7 @@ internal unsafe partial class Module {
             int  newState;
             int  combined = *(int*)((Byte*)i + 8) | _State;
             // A null pointer at offset 40 always adds 4. For example, with state 0, _State 2 and
-            // no pointer, tq receives 6.
+            // no pointer, IosBaseClear receives 6.
             if (*(int*)((Byte*)i + 40) == 0)
             {
                 newState = combined | 4;
@@ -924,38 +822,39 @@ internal unsafe partial class Module {
             {
                 newState = combined;
             }
-            tq((std.ios_base*)i, newState, _Except);
+            IosBaseClear((std.ios_base*)i, newState, _Except);
         }
     }
     /// <summary>
-    /// Returns the pointer at offset 40, the same field whose null value makes mp and oz add 4.
+    /// Returns the pointer at offset 40, the same field whose null value makes IosSetstate and
+    /// IosClear add 4.
     /// </summary>
-    public static unsafe std.ag* mq(std.ad* i)
+    public static unsafe std.ag* IosRdbuf(std.ad* i)
     {
         return *(std.ag**)((Byte*)i + 40);
     }
     /// <summary>
-    /// Returns the flag byte at offset 4. py reads the same offset from its own type.
+    /// Returns the flag byte at offset 4. OstreamSentryOk reads the same offset from its own type.
     /// </summary>
     [return: MarshalAs(UnmanagedType.U1)]
-    public static unsafe bool mu(std.t.sentry* i)
+    public static unsafe bool IstreamSentryOk(std.t.sentry* i)
     {
         return *(byte*)((Byte*)i + 4) != 0;
     }
     /// <summary>
-    /// Returns -1 whenever pg reports -1. Only otherwise is mx called and its result returned, so
-    /// mx is skipped at end of input.
+    /// Returns -1 whenever StreambufSbumpc reports -1. Only otherwise is StreambufSgetc called and
+    /// its result returned, so StreambufSgetc is skipped at end of input.
     /// </summary>
     public static unsafe int my(std.ag* i)
     {
         int  result;
-        if (-1 == pg(i))
+        if (-1 == StreambufSbumpc(i))
         {
             result = -1;
         }
         else
         {
-            result = mx(i);
+            result = StreambufSgetc(i);
         }
         return result;
     }
@@ -980,10 +879,10 @@ internal unsafe partial class Module {
         return -1;
     }
     /// <summary>
-    /// Fills result with _BADOFF at offset 0, _Fpz at offset 8 and ep at offset 16, whatever the
-    /// arguments are. nh below writes the same three values.
+    /// Fills result with _BADOFF at offset 0, _Fpz at offset 8 and _Stz at offset 16, whatever the
+    /// arguments are. StreambufSeekpos below writes the same three values.
     /// </summary>
-    public static unsafe std.aa* ng(
+    public static unsafe std.aa* StreambufSeekoff(
         std.ag* i,
         std.aa* result,
         int     __unnamed000,
@@ -993,10 +892,10 @@ internal unsafe partial class Module {
     {
         *(int*)result = (int)_BADOFF;
         *(long*)((Byte*)result + 8) = (long)_Fpz;
-        *(int*)((Byte*)result + 16) = (int)ep;
+        *(int*)((Byte*)result + 16) = (int)_Stz;
         return result;
     }
-    public static unsafe std.aa* nh(
+    public static unsafe std.aa* StreambufSeekpos(
         std.ag*  i,
         std.aa*  result,
         std.aa  __unnamed000,
@@ -1005,7 +904,7 @@ internal unsafe partial class Module {
     {
         *(int*)result = (int)_BADOFF;
         *(long*)((Byte*)result + 8) = (long)_Fpz;
-        *(int*)((Byte*)result + 16) = (int)ep;
+        *(int*)((Byte*)result + 16) = (int)_Stz;
         return result;
     }
     /// <summary>
@@ -1063,13 +962,13 @@ internal unsafe partial class Module {
     }
     public static unsafe void ny(std.ah* i, std.locale* _Loc)
     {
-        pv(i, sq(_Loc));
+        FilebufInitcvt(i, UseCodecvtFacet(_Loc));
     }
     /// <summary>
-    /// Does the same tidy as mj, then deletes the object itself when bit 1 of flags is set. The
-    /// returned pointer then refers to freed memory and must not be used.
+    /// Does the same tidy as StringDtor, then deletes the object itself when bit 1 of flags is set.
+    /// The returned pointer then refers to freed memory and must not be used.
     /// </summary>
-    public static unsafe void* ok(
+    public static unsafe void* StringDelete(
         std.j* i,
         uint   flags
     )
@@ -1089,10 +988,10 @@ internal unsafe partial class Module {
         return (void*)i;
     }
     /// <summary>
-    /// Starts from the empty small state and then hands _Count and _Ch to oq.
+    /// Starts from the empty small state and then hands _Count and _Ch to StringAssign.
     /// </summary>
     [SpecialName]
-    public static unsafe std.j* mi(
+    public static unsafe std.j* StringCtor(
         std.j*  i,
         uint    _Count,
         sbyte   _Ch
@@ -1101,14 +1000,15 @@ internal unsafe partial class Module {
         *(int*)((Byte*)i + 24) = 15;
         *(int*)((Byte*)i + 20) = 0;
         *(sbyte*)((Byte*)i + 4) = 0;
-        oq(i, _Count, _Ch);
+        StringAssign(i, _Count, _Ch);
         return i;
     }
     /// <summary>
     /// Writes into result the address of the first character: the heap pointer when capacity is 16
-    /// or more, or else the inline buffer at offset 4. ov and ui choose the same way.
+    /// or more, or else the inline buffer at offset 4. StringCStr and StringData choose the
+    /// same way.
     /// </summary>
-    public static unsafe std.j.iterator* ot(
+    public static unsafe std.j.iterator* StringBegin(
         std.j*           i,
         std.j.iterator* result
     )
@@ -1128,7 +1028,7 @@ internal unsafe partial class Module {
         *(int*)result = first;
         return result;
     }
-    public static unsafe sbyte* ov(std.j* i)
+    public static unsafe sbyte* StringCStr(std.j* i)
     {
         int localBuffer = (int)((Byte*)i + 4);
         int  text;
@@ -1143,12 +1043,12 @@ internal unsafe partial class Module {
         return (sbyte*)text;
     }
     [SpecialName]
-    public static unsafe std.ai* ow(std.ai* i, std.x* _Al)
+    public static unsafe std.ai* StringValCtor(std.ai* i, std.x* _Al)
     {
         return i;
     }
     [SpecialName]
-    public static unsafe std.x* ox(
+    public static unsafe std.x* AllocatorCtor(
         std.x* i,
         std.x* __unnamed000
     )
@@ -1156,10 +1056,10 @@ internal unsafe partial class Module {
         return i;
     }
     /// <summary>
-    /// Unlike mp, this replaces the state with _State instead of adding to it. It still adds 4 when
-    /// the pointer at offset 40 is null, so a call with 0 and no pointer gives 4.
+    /// Unlike IosSetstate, this replaces the state with _State instead of adding to it. It still
+    /// adds 4 when the pointer at offset 40 is null, so a call with 0 and no pointer gives 4.
     /// </summary>
-    public static unsafe void oz(
+    public static unsafe void IosClear(
         std.ad* i,
         int     _State,
         [MarshalAs(UnmanagedType.U1)]
@@ -1175,40 +1075,40 @@ internal unsafe partial class Module {
         {
             newState = _State;
         }
-        tq((std.ios_base*)i, newState, _Except);
+        IosBaseClear((std.ios_base*)i, newState, _Except);
     }
     /// <summary>
-    /// Returns the char at offset 48, which qw fills from sb(i, 32), the character code for a
-    /// space.
+    /// Returns the char at offset 48, which IosInit fills from IosWiden(i, 32), the character code
+    /// for a space.
     /// </summary>
-    public static unsafe sbyte pa(std.ad* i)
+    public static unsafe sbyte IosFill(std.ad* i)
     {
         return *(sbyte*)((Byte*)i + 48);
     }
     /// <summary>
-    /// Passes the mutex at offset 4 to tr. qz passes the same mutex to ts.
+    /// Passes the mutex at offset 4 to MutexLock. qz passes the same mutex to MutexUnlock.
     /// </summary>
     public static unsafe void pi(std.ag* i)
     {
-        tr((std._Mutex*)((Byte*)i + 4));
+        MutexLock((std._Mutex*)((Byte*)i + 4));
     }
     /// <summary>
-    /// Acts only when the file pointer at offset 88 is set, pu(i) is true, and fclose returns 0.
-    /// Then it clears the two flags at 76 and 84, resets the buffer pointers, zeroes the file
-    /// pointer, and returns i.
+    /// Acts only when the file pointer at offset 88 is set, FilebufEndwrite(i) is true, and fclose
+    /// returns 0. Then it clears the two flags at 76 and 84, resets the buffer pointers, zeroes the
+    /// file pointer, and returns i.
     /// </summary>
     public static unsafe std.ah* pt(std.ah* i)
     {
-        if (*(int*)((Byte*)i + 88) != 0 && (pu(i)) && fclose(
+        if (*(int*)((Byte*)i + 88) != 0 && (FilebufEndwrite(i)) && fclose(
             *(_iobuf**)((Byte*)i + 88)
         ) == 0)
         {
             *(sbyte*)((Byte*)i + 84) = 0;
             *(sbyte*)((Byte*)i + 76) = 0;
-            ra((std.ag*)i);
+            StreambufInit((std.ag*)i);
             *(int*)((Byte*)i + 88) = 0;
-            *(int*)((Byte*)i + 80) = (int)cr;
-            *(int*)((Byte*)i + 64) = (int)cr;
+            *(int*)((Byte*)i + 80) = (int)_Stinit;
+            *(int*)((Byte*)i + 64) = (int)_Stinit;
             *(int*)((Byte*)i + 60) = 0;
             return i;
         }
@@ -1217,23 +1117,23 @@ internal unsafe partial class Module {
         return null;
     }
     [return: MarshalAs(UnmanagedType.U1)]
-    public static unsafe bool py(std.r.sentry* i)
+    public static unsafe bool OstreamSentryOk(std.r.sentry* i)
     {
         return *(byte*)((Byte*)i + 4) != 0;
     }
     /// <summary>
-    /// Stores a zero flag byte at offset 0 and the buffer pointer at offset 4. qd then reports
-    /// whether that flag has been set.
+    /// Stores a zero flag byte at offset 0 and the buffer pointer at offset 4.
+    /// OstreambufIteratorFailed then reports whether that flag has been set.
     /// </summary>
     [SpecialName]
-    public static unsafe std.ab* qc(std.ab* i, std.ag* _Sb)
+    public static unsafe std.ab* OstreambufIteratorCtor(std.ab* i, std.ag* _Sb)
     {
         *(sbyte*)i = 0;
         *(int*)((Byte*)i + 4) = (int)_Sb;
         return i;
     }
     [return: MarshalAs(UnmanagedType.U1)]
-    public static unsafe bool qd(std.ab* i)
+    public static unsafe bool OstreambufIteratorFailed(std.ab* i)
     {
         return *(byte*)i != 0;
     }
@@ -1242,7 +1142,7 @@ internal unsafe partial class Module {
     /// iterator without a buffer is already in its settled, end state.
     /// </summary>
     [SpecialName]
-    public static unsafe std.ae* qh(std.ae* i, std.ag* _Sb)
+    public static unsafe std.ae* IstreambufIteratorCtor(std.ae* i, std.ag* _Sb)
     {
         *(std.ag**)i = _Sb;
         *(bool*)((Byte*)i + 4) = _Sb == null;
@@ -1295,22 +1195,22 @@ internal unsafe partial class Module {
     {
         return 3;
     }
-    public static unsafe sbyte* qn(std.j.iterator* i)
+    public static unsafe sbyte* StringIteratorGet(std.j.iterator* i)
     {
         return *(sbyte**)i;
     }
     /// <summary>
-    /// Default constructor: the empty small state only, with no call to oq.
+    /// Default constructor: the empty small state only, with no call to StringAssign.
     /// </summary>
     [SpecialName]
-    public static unsafe std.j* mi(std.j* i)
+    public static unsafe std.j* StringCtor(std.j* i)
     {
         *(int*)((Byte*)i + 24) = 15;
         *(int*)((Byte*)i + 20) = 0;
         *(sbyte*)((Byte*)i + 4) = 0;
         return i;
     }
-    public static unsafe sbyte* ui(std.j* i)
+    public static unsafe sbyte* StringData(std.j* i)
     {
         int localBuffer = (int)((Byte*)i + 4);
         int  text;
@@ -1325,14 +1225,14 @@ internal unsafe partial class Module {
         return (sbyte*)text;
     }
     [SpecialName]
-    public static unsafe std.x* ox(std.x* i)
+    public static unsafe std.x* AllocatorCtor(std.x* i)
     {
         return i;
     }
     /// <summary>
     /// Deletes _Ptr and ignores the count argument.
     /// </summary>
-    public static unsafe void qt(
+    public static unsafe void AllocatorDeallocate(
         std.x*  i,
         sbyte*  _Ptr,
         uint   __unnamed001
@@ -1340,36 +1240,36 @@ internal unsafe partial class Module {
     {
         delete((void*)_Ptr);
     }
-    public static unsafe std.r* qv(std.ad* i)
+    public static unsafe std.r* IosTie(std.ad* i)
     {
         return *(std.r**)((Byte*)i + 44);
     }
     /// <summary>
-    /// Sets up stream state: uf first, then the buffer pointer at 40, a zero at 44, and the fill
-    /// char at 48 from sb(i, 32).
+    /// Sets up stream state: IosBaseInit first, then the buffer pointer at 40, a zero at 44, and
+    /// the fill char at 48 from IosWiden(i, 32).
     /// </summary>
-    public static unsafe void qw(
+    public static unsafe void IosInit(
         std.ad* i,
         std.ag* _Strbuf,
         [MarshalAs(UnmanagedType.U1)]
         bool    _Isstd
     )
     {
-        uf((std.ios_base*)i);
+        IosBaseInit((std.ios_base*)i);
         *(int*)((Byte*)i + 40) = (int)_Strbuf;
         *(int*)((Byte*)i + 44) = 0;
-        *(sbyte*)((Byte*)i + 48) = sb(i, 32);
+        *(sbyte*)((Byte*)i + 48) = IosWiden(i, 32);
         // With a null buffer, 4 is added to the state word. The expression repeats 4, so the
         // result is the same as adding it once.
         if (*(int*)((Byte*)i + 40) == 0)
         {
             int  newState = *(int*)((Byte*)i + 8) | 4 | 4;
-            tq((std.ios_base*)i, newState, false);
+            IosBaseClear((std.ios_base*)i, newState, false);
         }
-        // Standard streams go through ue. All others simply zero the int at offset 4.
+        // Standard streams go through IosBaseAddstd. All others simply zero the int at offset 4.
         if (_Isstd)
         {
-            ue((std.ios_base*)i);
+            IosBaseAddstd((std.ios_base*)i);
         }
         else
         {
@@ -1378,11 +1278,11 @@ internal unsafe partial class Module {
     }
     public static unsafe void qz(std.ag* i)
     {
-        ts((std._Mutex*)((Byte*)i + 4));
+        MutexUnlock((std._Mutex*)((Byte*)i + 4));
     }
     /// <summary>
     /// Binds i to _File. The flag at 84 is true only when _Which is 1, and the byte at 76 is
-    /// cleared before ra is called.
+    /// cleared before StreambufInit is called.
     /// </summary>
     public static unsafe void rb(
         std.ah* i,
@@ -1392,7 +1292,7 @@ internal unsafe partial class Module {
     {
         *(bool*)((Byte*)i + 84) = _Which == 1;
         *(sbyte*)((Byte*)i + 76) = 0;
-        ra((std.ag*)i);
+        StreambufInit((std.ag*)i);
         // When a file is present, the three get slots (16, 32, 48) and the three put slots (20,
         // 36, 52) are pointed at fields inside the _iobuf at offsets 8, 0 and 4. The stream buffer
         // then works directly on the runtime's own FILE buffer fields.
@@ -1413,8 +1313,8 @@ internal unsafe partial class Module {
         // which nw and pt treat as "no file".
         std.ah* fileBuffer = (std.ah*)i;
         *(int*)((Byte*)fileBuffer + 88) = (int)_File;
-        *(int*)((Byte*)fileBuffer + 80) = (int)cr;
-        *(int*)((Byte*)fileBuffer + 64) = (int)cr;
+        *(int*)((Byte*)fileBuffer + 80) = (int)_Stinit;
+        *(int*)((Byte*)fileBuffer + 64) = (int)_Stinit;
         *(int*)((Byte*)fileBuffer + 60) = 0;
     }
     /// <summary>
@@ -1422,7 +1322,7 @@ internal unsafe partial class Module {
     /// ".*", an optional _Spec, and then the conversion letter. For example, flags 32|8192 with
     /// _Spec 0 give "%+.*f", and flags 0 give "%.*g". _Fmt must have room for 8 bytes.
     /// </summary>
-    public static unsafe sbyte* re(
+    public static unsafe sbyte* NumPutFloatFormat(
         std.ac* i,
         sbyte*  _Fmt,
         sbyte   _Spec,
@@ -1482,7 +1382,7 @@ internal unsafe partial class Module {
     /// length qualifier from _Spec[0], and a conversion letter. For example, _Spec "ld" with flags
     /// 1024 gives "%lo".
     /// </summary>
-    public static unsafe sbyte* rg(
+    public static unsafe sbyte* NumPutIntFormat(
         std.ac* i,
         sbyte*  _Fmt,
         sbyte*  _Spec,
@@ -1544,12 +1444,12 @@ internal unsafe partial class Module {
         *(sbyte*)((Byte*)cursor + 1) = 0;
         return _Fmt;
     }
-    public static unsafe sbyte* rm(std.j.const_iterator* i)
+    public static unsafe sbyte* StringConstIteratorGet(std.j.const_iterator* i)
     {
         return *(sbyte**)i;
     }
     [SpecialName]
-    public static unsafe std.j.iterator* ro(
+    public static unsafe std.j.iterator* StringIteratorCtor(
         std.j.iterator* i,
         sbyte*           _Ptr
     )
@@ -1558,33 +1458,33 @@ internal unsafe partial class Module {
         return i;
     }
     /// <summary>
-    /// Returns the char at offset 12. rt returns the one at offset 13.
+    /// Returns the char at offset 12. NumpunctThousandsSep returns the one at offset 13.
     /// </summary>
-    public static unsafe sbyte rs(std.ak* i)
+    public static unsafe sbyte NumpunctDecimalPoint(std.ak* i)
     {
         return *(sbyte*)((Byte*)i + 12);
     }
-    public static unsafe sbyte rt(std.ak* i)
+    public static unsafe sbyte NumpunctThousandsSep(std.ak* i)
     {
         return *(sbyte*)((Byte*)i + 13);
     }
     /// <summary>
     /// Builds result from the C string whose pointer is stored at offset 8, through the C-string
-    /// constructor mi below.
+    /// constructor StringCtor below.
     /// </summary>
-    public static unsafe std.j* ru(
+    public static unsafe std.j* NumpunctGrouping(
         std.ak* i,
         std.j*  result
     )
     {
-        mi(result, *(sbyte**)((Byte*)i + 8));
+        StringCtor(result, *(sbyte**)((Byte*)i + 8));
         return result;
     }
     /// <summary>
-    /// Builds result from the C string at offset 16, with its length measured by strlen. rw does
-    /// the same from offset 20. The text must be NUL-terminated.
+    /// Builds result from the C string at offset 16, with its length measured by strlen.
+    /// NumpunctTruename does the same from offset 20. The text must be NUL-terminated.
     /// </summary>
-    public static unsafe std.j* rv(
+    public static unsafe std.j* NumpunctFalsename(
         std.ak* i,
         std.j*  result
     )
@@ -1596,10 +1496,10 @@ internal unsafe partial class Module {
         *(int*)((Byte*)result + 20) = 0;
         *(sbyte*)((Byte*)result + 4) = 0;
         length = strlen(text);
-        oq(result, text, length);
+        StringAssign(result, text, length);
         return result;
     }
-    public static unsafe std.j* rw(
+    public static unsafe std.j* NumpunctTruename(
         std.ak* i,
         std.j*  result
     )
@@ -1611,7 +1511,7 @@ internal unsafe partial class Module {
         *(int*)((Byte*)result + 20) = 0;
         *(sbyte*)((Byte*)result + 4) = 0;
         length = strlen(text);
-        oq(result, text, length);
+        StringAssign(result, text, length);
         return result;
     }
     /// <summary>
@@ -1619,19 +1519,19 @@ internal unsafe partial class Module {
     /// only the characters before the first NUL.
     /// </summary>
     [SpecialName]
-    public static unsafe std.j* mi(std.j* i, sbyte* _Ptr)
+    public static unsafe std.j* StringCtor(std.j* i, sbyte* _Ptr)
     {
         *(int*)((Byte*)i + 24) = 15;
         *(int*)((Byte*)i + 20) = 0;
         *(sbyte*)((Byte*)i + 4) = 0;
         uint length = strlen(_Ptr);
-        oq(i, _Ptr, length);
+        StringAssign(i, _Ptr, length);
         return i;
     }
     /// <summary>
     /// Always reports uint.MaxValue minus one, 4294967294, as the limit.
     /// </summary>
-    public static unsafe uint rz(std.j* i)
+    public static unsafe uint StringMaxSize(std.j* i)
     {
         return 4294967294u;
     }
@@ -1658,7 +1558,7 @@ internal unsafe partial class Module {
         *(int*)((Byte*)buffer + 52) = (int)_Pc;
     }
     [SpecialName]
-    public static unsafe std.j.const_iterator* sf(
+    public static unsafe std.j.const_iterator* StringConstIteratorCtor(
         std.j.const_iterator*  i,
         sbyte*                _Ptr
     )
@@ -1667,34 +1567,34 @@ internal unsafe partial class Module {
         return i;
     }
     /// <summary>
-    /// Passes each of the three string pointers at offsets 8, 16 and 20 to to. These are the same
-    /// fields that ru, rv and rw read.
+    /// Passes each of the three string pointers at offsets 8, 16 and 20 to DeleteArray. These are
+    /// the same fields that NumpunctGrouping, NumpunctFalsename and NumpunctTruename read.
     /// </summary>
-    public static unsafe void sh(std.ak* i)
+    public static unsafe void NumpunctTidy(std.ak* i)
     {
-        to((void*)*(int*)((Byte*)i + 8));
-        to((void*)*(int*)((Byte*)i + 16));
-        to((void*)*(int*)((Byte*)i + 20));
+        DeleteArray((void*)*(int*)((Byte*)i + 8));
+        DeleteArray((void*)*(int*)((Byte*)i + 16));
+        DeleteArray((void*)*(int*)((Byte*)i + 20));
     }
-    public static unsafe sbyte* si(std.x* i, uint _Count)
+    public static unsafe sbyte* AllocatorAllocate(std.x* i, uint _Count)
     {
         return (sbyte*)@new(_Count);
     }
-    public static unsafe uint sj(std.x* i)
+    public static unsafe uint AllocatorMaxSize(std.x* i)
     {
         return uint.MaxValue;
     }
     /// <summary>
-    /// Moves the iterator forward by calling pg. It keeps the buffer only while pg does not return
-    /// -1.
+    /// Moves the iterator forward by calling StreambufSbumpc. It keeps the buffer only while
+    /// StreambufSbumpc does not return -1.
     /// </summary>
-    public static unsafe void sk(std.ae* i)
+    public static unsafe void IstreambufIteratorInc(std.ae* i)
     {
         std.ag* buffer = *(std.ag**)i;
-        // Clearing the byte at 4 makes the next sl call read again. At end of input, the buffer
-        // pointer is nulled and the byte set, which turns the iterator into the end value that sw
-        // tests for.
-        if (buffer != null && -1 != pg(buffer))
+        // Clearing the byte at 4 makes the next IstreambufIteratorPeek call read again. At end of
+        // input, the buffer pointer is nulled and the byte set, which turns the iterator into the
+        // end value that IstreambufIteratorEqual tests for.
+        if (buffer != null && -1 != StreambufSbumpc(buffer))
         {
             *(sbyte*)((Byte*)i + 4) = 0;
         }
@@ -1705,25 +1605,25 @@ internal unsafe partial class Module {
         }
     }
     /// <summary>
-    /// Reads one char with mx and stores it at offset 5. It always marks the byte at 4, so repeated
-    /// reads do not call mx again until sk clears it.
+    /// Reads one char with StreambufSgetc and stores it at offset 5. It always marks the byte at 4,
+    /// so repeated reads do not call StreambufSgetc again until IstreambufIteratorInc clears it.
     /// </summary>
-    public static unsafe sbyte sl(std.ae* i)
+    public static unsafe sbyte IstreambufIteratorPeek(std.ae* i)
     {
         int   ch;
         bool  read = false;
         std.ag* buffer = *(std.ag**)i;
         if (buffer != null)
         {
-            ch = mx(buffer);
+            ch = StreambufSgetc(buffer);
             if (-1 != ch)
             {
                 *(sbyte*)((Byte*)i + 5) = (sbyte)ch;
                 read = true;
             }
         }
-        // A null buffer or a -1 from mx sets the buffer pointer to null, which is the end state
-        // that sw compares.
+        // A null buffer or a -1 from StreambufSgetc sets the buffer pointer to null, which is the
+        // end state that IstreambufIteratorEqual compares.
         if (!read)
         {
             *(int*)i = 0;
@@ -1738,8 +1638,9 @@ internal unsafe partial class Module {
         return (sbyte*)@new(_Count);
     }
     /// <summary>
-    /// Same lazy creation as lj, with a 16-byte object built by sz, and it always returns 4. sv
-    /// follows this pattern with ta and 16 bytes, and sx with tb and 8 bytes.
+    /// Same lazy creation as lj, with a 16-byte object built by NumPutCtor, and it always returns
+    /// 4. sv follows this pattern with NumGetCtor and 16 bytes, and sx with CodecvtCtor and 8
+    /// bytes.
     /// </summary>
     public static unsafe uint su(std.locale.facet** _Ppf)
     {
@@ -1753,7 +1654,7 @@ internal unsafe partial class Module {
             {
                 if (i != null)
                 {
-                    facet = sz(i, 0u);
+                    facet = NumPutCtor(i, 0u);
                 }
                 else
                 {
@@ -1784,7 +1685,7 @@ internal unsafe partial class Module {
             {
                 if (i != null)
                 {
-                    facet = ta(i, 0u);
+                    facet = NumGetCtor(i, 0u);
                 }
                 else
                 {
@@ -1808,19 +1709,19 @@ internal unsafe partial class Module {
     /// point at is never compared.
     /// </summary>
     [return: MarshalAs(UnmanagedType.U1)]
-    public static unsafe bool sw(std.ae* i, std.ae* _Right)
+    public static unsafe bool IstreambufIteratorEqual(std.ae* i, std.ae* _Right)
     {
         if (*(byte*)((Byte*)i + 4) == 0)
         {
-            sl(i);
+            IstreambufIteratorPeek(i);
         }
         if (*(byte*)((Byte*)_Right + 4) == 0)
         {
-            sl(_Right);
+            IstreambufIteratorPeek(_Right);
         }
         bool equal;
-        // Before this test, each side that is not yet settled is read through sl, so a buffer that
-        // has just run out is seen as being at end.
+        // Before this test, each side that is not yet settled is read through
+        // IstreambufIteratorPeek, so a buffer that has just run out is seen as being at end.
         if (*(int*)i == 0)
         {
             equal = *(int*)_Right == 0;
@@ -1843,7 +1744,7 @@ internal unsafe partial class Module {
             {
                 if (i != null)
                 {
-                    facet = tb(i, 0u);
+                    facet = CodecvtCtor(i, 0u);
                 }
                 else
                 {
@@ -1866,8 +1767,8 @@ internal unsafe partial class Module {
     {
     }
     /// <summary>
-    /// Returns a fresh copy of _Ptr from uh, including its terminating NUL. For example, "ab" gives
-    /// size 3 and copies 'a', 'b', NUL. The other two arguments are not used.
+    /// Returns a fresh copy of _Ptr from NewArray, including its terminating NUL. For example, "ab"
+    /// gives size 3 and copies 'a', 'b', NUL. The other two arguments are not used.
     /// </summary>
     public static unsafe sbyte* tg(
         sbyte*     _Ptr,
@@ -1879,7 +1780,7 @@ internal unsafe partial class Module {
         sbyte*       cursor;
         // The +1 makes sure the NUL is copied, so size is at least 1 for any string.
         uint  size = strlen(_Ptr) + 1u;
-        void*  copy = uh(size);
+        void*  copy = NewArray(size);
         cursor = (sbyte*)copy;
         if (0u < size)
         {
@@ -1897,7 +1798,8 @@ internal unsafe partial class Module {
     }
     /// <summary>
     /// Returns binding keynum as stored at byte offset keynum * 4. Valid indexes are 0 to 4. Index
-    /// 5 would land on the int at offset 20 that tj and tk use, and the index is not range-checked.
+    /// 5 would land on the int at offset 20 that tj and KeyloadSetLastKey use, and the index is not
+    /// range-checked.
     /// </summary>
     public static unsafe uint th(Keyload* i, int keynum)
     {
@@ -1906,18 +1808,18 @@ internal unsafe partial class Module {
     /// <summary>
     /// Stores Kdt as binding keynum at offset keynum * 4. The same 0 to 4 range as th applies.
     /// </summary>
-    public static unsafe void ti(Keyload* i, uint Kdt, int keynum)
+    public static unsafe void KeyloadSetKey(Keyload* i, uint Kdt, int keynum)
     {
         *(int*)((Byte*)i + keynum * 4) = (int)Kdt;
     }
     /// <summary>
-    /// Returns the int at offset 20, which md sets to -1 until tk changes it.
+    /// Returns the int at offset 20, which md sets to -1 until KeyloadSetLastKey changes it.
     /// </summary>
     public static unsafe int tj(Keyload* i)
     {
         return *(int*)((Byte*)i + 20);
     }
-    public static unsafe void tk(Keyload* i, int ud)
+    public static unsafe void KeyloadSetLastKey(Keyload* i, int ud)
     {
         *(int*)((Byte*)i + 20) = ud;
     }
@@ -2057,12 +1959,12 @@ internal unsafe partial class Module {
 
     /// <summary>
     /// The C++ runtime's statics: _BADOFF is the offset -1 of a failed seek, _Fpz the zero file
-    /// position, cr the initial mbstate that _Init stores, and ep the state of a new fpos.
+    /// position, _Stinit the initial mbstate that _Init stores, and _Stz the state of a new fpos.
     /// </summary>
     public static int _BADOFF = -1;
     public static long _Fpz;
-    public static int cr;
-    public static int ep;
+    public static int _Stinit;
+    public static int _Stz;
     /// <summary>
     /// The ids and the lazily made facets that UseFacet hands out, one pair for ctype and one for
     /// codecvt, and the counter that numbers the ids on first use.
@@ -2072,11 +1974,11 @@ internal unsafe partial class Module {
     static std.locale.facet* codecvtFacet;
     /// <summary>
     /// Makes this string hold the _Count chars at _Ptr, which may lie inside its own buffer, plus
-    /// a NUL. A count past rz's limit ends in tz.
+    /// a NUL. A count past StringMaxSize's limit ends in StringXlen.
     /// </summary>
-    public static unsafe std.j* oq(std.j* i, sbyte* _Ptr, uint _Count)
+    public static unsafe std.j* StringAssign(std.j* i, sbyte* _Ptr, uint _Count)
     {
-        sbyte* text = og(i, _Count);
+        sbyte* text = StringGrow(i, _Count);
         memmove((void*)text, (void*)_Ptr, _Count);
         *(int*)((Byte*)i + 20) = (int)_Count;
         text[_Count] = 0;
@@ -2084,28 +1986,28 @@ internal unsafe partial class Module {
     }
     /// <summary>
     /// Assigns at most _Count chars of _Right from position _Roff. A position past the end of
-    /// _Right ends in uc, as std::out_of_range would.
+    /// _Right ends in StringXran, as std::out_of_range would.
     /// </summary>
-    public static unsafe std.j* oq(std.j* i, std.j* _Right, uint _Roff, uint _Count)
+    public static unsafe std.j* StringAssign(std.j* i, std.j* _Right, uint _Roff, uint _Count)
     {
-        uint size = mk(_Right);
+        uint size = StringSize(_Right);
         if (size < _Roff)
         {
-            uc((std._String_base*)i);
+            StringXran((std._String_base*)i);
         }
         uint count = size - _Roff;
         if (_Count < count)
         {
             count = _Count;
         }
-        return oq(i, ov(_Right) + _Roff, count);
+        return StringAssign(i, StringCStr(_Right) + _Roff, count);
     }
     /// <summary>
     /// Assigns _Count copies of _Ch.
     /// </summary>
-    public static unsafe std.j* oq(std.j* i, uint _Count, sbyte _Ch)
+    public static unsafe std.j* StringAssign(std.j* i, uint _Count, sbyte _Ch)
     {
-        sbyte* text = og(i, _Count);
+        sbyte* text = StringGrow(i, _Count);
         for (uint index = 0u; index < _Count; index++)
         {
             text[index] = _Ch;
@@ -2118,11 +2020,11 @@ internal unsafe partial class Module {
     /// Makes room for _Newsize chars and a NUL, dropping the old text, and returns the first char.
     /// A heap buffer gets the capacity _Newsize | 15 and frees the one before it.
     /// </summary>
-    static unsafe sbyte* og(std.j* i, uint _Newsize)
+    static unsafe sbyte* StringGrow(std.j* i, uint _Newsize)
     {
-        if (rz(i) < _Newsize)
+        if (StringMaxSize(i) < _Newsize)
         {
-            tz((std._String_base*)i);
+            StringXlen((std._String_base*)i);
         }
         uint capacity = (uint)*(int*)((Byte*)i + 24);
         if (capacity < _Newsize)
@@ -2136,13 +2038,13 @@ internal unsafe partial class Module {
             *(int*)((Byte*)i + 4) = (int)buffer;
             *(int*)((Byte*)i + 24) = (int)newCapacity;
         }
-        return ov(i);
+        return StringCStr(i);
     }
     /// <summary>
     /// Points the six slots at the buffer's own pointers (first at 8 and 12, next at 24 and 28,
     /// counts at 40 and 44) and leaves both areas empty.
     /// </summary>
-    public static unsafe void ra(std.ag* i)
+    public static unsafe void StreambufInit(std.ag* i)
     {
         Byte* buffer = (Byte*)i;
         *(int*)(buffer + 8) = 0;
@@ -2157,7 +2059,7 @@ internal unsafe partial class Module {
     /// <summary>
     /// Returns the count of chars left in the get area, or 0 when its next pointer is null.
     /// </summary>
-    static unsafe int ph(std.ag* i)
+    static unsafe int StreambufGnavail(std.ag* i)
     {
         sbyte** next = *(sbyte***)((Byte*)i + 32);
         return *(next) != null ? **(int**)((Byte*)i + 48) : 0;
@@ -2166,9 +2068,9 @@ internal unsafe partial class Module {
     /// Takes the next char of the get area and moves past it. An empty area asks nc, the
     /// buffer's underflow, and gives -1 when it does.
     /// </summary>
-    public static unsafe int pg(std.ag* i)
+    public static unsafe int StreambufSbumpc(std.ag* i)
     {
-        if (0 >= ph(i) && -1 == nc(i))
+        if (0 >= StreambufGnavail(i) && -1 == nc(i))
         {
             return -1;
         }
@@ -2182,9 +2084,9 @@ internal unsafe partial class Module {
     /// Reads the next char of the get area without moving past it, or returns nc's answer when
     /// the area is empty.
     /// </summary>
-    public static unsafe int mx(std.ag* i)
+    public static unsafe int StreambufSgetc(std.ag* i)
     {
-        if (0 < ph(i))
+        if (0 < StreambufGnavail(i))
         {
             return (byte)***(sbyte***)((Byte*)i + 32);
         }
@@ -2196,7 +2098,7 @@ internal unsafe partial class Module {
     /// whether the homing sequence, written with fwrite, ends the output.
     /// </summary>
     [return: MarshalAs(UnmanagedType.U1)]
-    public static unsafe bool pu(std.ah* i)
+    public static unsafe bool FilebufEndwrite(std.ah* i)
     {
         std.aj* facet = *(std.aj**)((Byte*)i + 60);
         if (facet == null || *(byte*)((Byte*)i + 76) == 0)
@@ -2226,39 +2128,39 @@ internal unsafe partial class Module {
     /// <summary>
     /// Widens _Byte through the ctype facet of the stream's locale, held at offset 36.
     /// </summary>
-    public static unsafe sbyte sb(std.ad* i, sbyte _Byte)
+    public static unsafe sbyte IosWiden(std.ad* i, sbyte _Byte)
     {
         std.locale* locale = *(std.locale**)((Byte*)i + 36);
-        return lq((std.o*)UseFacet(locale, ref ctypeId, ref ctypeFacet, &lj), _Byte);
+        return CtypeWiden((std.o*)UseFacet(locale, ref ctypeId, ref ctypeFacet, &lj), _Byte);
     }
     /// <summary>
     /// Counts one more reference on the locale impl or facet at impl, under the locale lock, as
     /// long as the count has not reached its maximum.
     /// </summary>
-    public static unsafe void kp(int impl)
+    public static unsafe void FacetIncref(int impl)
     {
         std._Lockit lockit;
-        tn(&lockit, 0);
+        LockitCtor(&lockit, 0);
         uint* refs = (uint*)(impl + 4);
         if (*(refs) < uint.MaxValue)
         {
             *(refs) = *(refs) + 1u;
         }
-        tm(&lockit);
+        LockitDtor(&lockit);
     }
     /// <summary>
     /// Constructs a ctype facet: no vtable, _Refs at 4 and the runtime's classification table at
-    /// 8. A non-zero _Table replaces that table after lm, owned (-1) only when _Deletetable.
+    /// 8. A non-zero _Table replaces that table after CtypeTidy, owned (-1) only when _Deletetable.
     /// </summary>
     [SpecialName]
-    public static unsafe std.o* li(std.o* i, int _Table, [MarshalAs(UnmanagedType.U1)] bool _Deletetable, uint _Refs)
+    public static unsafe std.o* CtypeCtor(std.o* i, int _Table, [MarshalAs(UnmanagedType.U1)] bool _Deletetable, uint _Refs)
     {
         *(int*)i = 0;
         *(int*)((Byte*)i + 4) = (int)_Refs;
         *(_Ctypevec*)((Byte*)i + 8) = _Getctype();
         if (_Table != 0)
         {
-            lm(i);
+            CtypeTidy(i);
             *(int*)((Byte*)i + 16) = _Table;
             *(int*)((Byte*)i + 20) = _Deletetable ? -1 : 0;
         }
@@ -2268,18 +2170,18 @@ internal unsafe partial class Module {
     /// Constructs a codecvt facet: no vtable and _Refs at 4.
     /// </summary>
     [SpecialName]
-    public static unsafe std.aj* tb(std.aj* i, uint _Refs)
+    public static unsafe std.aj* CodecvtCtor(std.aj* i, uint _Refs)
     {
         *(int*)i = 0;
         *(int*)((Byte*)i + 4) = (int)_Refs;
         return i;
     }
     /// <summary>
-    /// Constructs a num_put facet: _Refs at 4 and the runtime's conversion data at 8. ta does the
-    /// same for num_get.
+    /// Constructs a num_put facet: _Refs at 4 and the runtime's conversion data at 8. NumGetCtor
+    /// does the same for num_get.
     /// </summary>
     [SpecialName]
-    public static unsafe std.ac* sz(std.ac* i, uint _Refs)
+    public static unsafe std.ac* NumPutCtor(std.ac* i, uint _Refs)
     {
         *(int*)i = 0;
         *(int*)((Byte*)i + 4) = (int)_Refs;
@@ -2287,31 +2189,31 @@ internal unsafe partial class Module {
         return i;
     }
     [SpecialName]
-    public static unsafe std.af* ta(std.af* i, uint _Refs)
+    public static unsafe std.af* NumGetCtor(std.af* i, uint _Refs)
     {
-        return (std.af*)sz((std.ac*)i, _Refs);
+        return (std.af*)NumPutCtor((std.ac*)i, _Refs);
     }
     /// <summary>
     /// The codecvt facet of _Loc, made once through sx when the locale holds none.
     /// </summary>
-    public static unsafe std.aj* sq(std.locale* _Loc)
+    public static unsafe std.aj* UseCodecvtFacet(std.locale* _Loc)
     {
         return (std.aj*)UseFacet(_Loc, ref codecvtId, ref codecvtFacet, &sx);
     }
     /// <summary>
-    /// std::use_facet: numbers the facet's id on first use, asks ty for the locale's own facet,
-    /// and else hands out the one made by getcat, counting a reference on it when it is new. A
-    /// getcat that fails throws std::bad_cast.
+    /// std::use_facet: numbers the facet's id on first use, asks LocaleGetFacet for the locale's
+    /// own facet, and else hands out the one made by getcat, counting a reference on it when it is
+    /// new. A getcat that fails throws std::bad_cast.
     /// </summary>
     static unsafe std.locale.facet* UseFacet(std.locale* _Loc, ref uint id, ref std.locale.facet* saved, delegate*<std.locale.facet**, uint> getcat)
     {
         std._Lockit lockit;
-        tn(&lockit, 0);
+        LockitCtor(&lockit, 0);
         if (id == 0u)
         {
             id = ++facetIdCount;
         }
-        std.locale.facet* facet = ty(_Loc, id);
+        std.locale.facet* facet = LocaleGetFacet(_Loc, id);
         if (facet == null)
         {
             std.locale.facet* made = saved;
@@ -2321,22 +2223,22 @@ internal unsafe partial class Module {
                 {
                     bad_cast error;
                     sbyte* message = stackalloc sbyte[] { 98, 97, 100, 32, 99, 97, 115, 116, 0 };
-                    tx(&error, message);
+                    BadCastCtor(&error, message);
                     _CxxThrowException((void*)&error, null);
                 }
                 saved = made;
-                kp((int)made);
+                FacetIncref((int)made);
             }
             facet = made;
         }
-        tm(&lockit);
+        LockitDtor(&lockit);
         return facet;
     }
     /// <summary>
     /// Filebuf _Initcvt: a facet that never converts leaves 60 at null; any other is kept there
-    /// and the buffer pointers are reset through ra.
+    /// and the buffer pointers are reset through StreambufInit.
     /// </summary>
-    public static unsafe void pv(std.ah* i, std.aj* _Newpcvt)
+    public static unsafe void FilebufInitcvt(std.ah* i, std.aj* _Newpcvt)
     {
         if (kz((std.codecvt_base*)_Newpcvt))
         {
@@ -2345,32 +2247,32 @@ internal unsafe partial class Module {
         else
         {
             *(int*)((Byte*)i + 60) = (int)_Newpcvt;
-            ra((std.ag*)i);
+            StreambufInit((std.ag*)i);
         }
     }
     /// <summary>
     /// Destroys an ifstream given its basic_ios sub-object: the file buffer 92 bytes before it is
-    /// closed through pt when it opened its file (84), and its mutex goes through tv. oa does the
-    /// same for an ofstream, whose buffer lies as far before its basic_ios.
+    /// closed through pt when it opened its file (84), and its mutex goes through MutexDtor.
+    /// OfstreamDtor does the same for an ofstream, whose buffer lies as far before its basic_ios.
     /// </summary>
-    public static unsafe void nm(std.v* i)
+    public static unsafe void IfstreamDtor(std.v* i)
     {
         std.ah* buffer = (std.ah*)((Byte*)i - 92);
         if (*(byte*)((Byte*)buffer + 84) != 0)
         {
             pt(buffer);
         }
-        tv((std._Mutex*)((Byte*)buffer + 4));
+        MutexDtor((std._Mutex*)((Byte*)buffer + 4));
     }
-    public static unsafe void oa(std.w* i)
+    public static unsafe void OfstreamDtor(std.w* i)
     {
-        nm((std.v*)i);
+        IfstreamDtor((std.v*)i);
     }
     /// <summary>
-    /// Destroys a basic_ios through the ios_base destructor tp.
+    /// Destroys a basic_ios through the ios_base destructor IosBaseDtor.
     /// </summary>
-    public static unsafe void mo(std.ad* i)
+    public static unsafe void IosDtor(std.ad* i)
     {
-        tp((std.ios_base*)i);
+        IosBaseDtor((std.ios_base*)i);
     }
 }

@@ -32,8 +32,8 @@ public unsafe class ManagedJobsTests
         Keyload* keys = (Keyload*)(raw + 24);
         Assert.Equal(-1, Module.KeyloadGetLastKey(keys));
         for (int i = 0; i < 5; i++) Assert.Equal(0u, Module.th(keys, i));
-        Module.ti(keys, 90u, 4);
-        Module.tk(keys, 38);
+        Module.KeyloadSetKey(keys, 90u, 4);
+        Module.KeyloadSetLastKey(keys, 38);
         Assert.Equal(90u, Module.KeyloadGetKey(keys, 4));
         Assert.Equal(38, Module.tj(keys));
         Module.md(keys);
@@ -98,8 +98,8 @@ public unsafe class ManagedJobsTests
     {
         sbyte* one = stackalloc sbyte[8];
         sbyte* two = stackalloc sbyte[8];
-        Assert.Equal(expected, Text(Module.NumPutFloatFormat(null, one, (sbyte)spec, flags)));
-        Assert.Equal(expected, Text(Module.re(null, two, (sbyte)spec, flags)));
+        Assert.Equal(expected, Text(Module.NumPutFloatFormat((std.cc*)null, one, (sbyte)spec, flags)));
+        Assert.Equal(expected, Text(Module.NumPutFloatFormat((std.ac*)null, two, (sbyte)spec, flags)));
     }
 
     [Theory]
@@ -114,8 +114,8 @@ public unsafe class ManagedJobsTests
         sbyte* two = stackalloc sbyte[8];
         fixed (byte* s = Encoding.ASCII.GetBytes(spec + "\0"))
         {
-            Assert.Equal(expected, Text(Module.NumPutIntFormat(null, one, (sbyte*)s, flags)));
-            Assert.Equal(expected, Text(Module.rg(null, two, (sbyte*)s, flags)));
+            Assert.Equal(expected, Text(Module.NumPutIntFormat((std.cc*)null, one, (sbyte*)s, flags)));
+            Assert.Equal(expected, Text(Module.NumPutIntFormat((std.ac*)null, two, (sbyte*)s, flags)));
         }
     }
 }

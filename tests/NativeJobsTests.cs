@@ -27,7 +27,7 @@ public unsafe class NativeJobsTests
     static std.ag* BufferOver(string text)
     {
         var buffer = (std.ag*)Module.@new(60u);
-        Module.ra(buffer);
+        Module.StreambufInit(buffer);
         byte* raw = (byte*)buffer;
         *(sbyte**)(raw + 8) = Ansi(text);
         *(sbyte**)(raw + 24) = *(sbyte**)(raw + 8);
@@ -166,7 +166,7 @@ public unsafe class NativeJobsTests
         for (int i = 1; i < 4; i++) fields[i] = (int)Module.NewArray(16u);
         Module.PackMemLoadRelease(&pack);
         for (int i = 0; i < 4; i++) Assert.Equal(0, fields[i]);
-        fields[2] = (int)Module.uh(8u);
+        fields[2] = (int)Module.NewArray(8u);
         Module.PackMemLoadDtor(&pack);
     }
 
@@ -183,20 +183,20 @@ public unsafe class NativeJobsTests
         Assert.Equal("a string longer than fifteen", Text(Module.StringCStr(&large)));
         Module.StringCtor(&part, &large);
         Assert.Equal(Text(Module.StringCStr(&large)), Text(Module.StringCStr(&part)));
-        Module.oq((std.j*)&part, (std.j*)&large, 2u, 6u);
-        Assert.Equal("string", Text(Module.ov((std.j*)&part)));
-        Module.oq((std.j*)&part, (std.j*)&part, 3u, uint.MaxValue);
+        Module.StringAssign((std.j*)&part, (std.j*)&large, 2u, 6u);
+        Assert.Equal("string", Text(Module.StringCStr((std.j*)&part)));
+        Module.StringAssign((std.j*)&part, (std.j*)&part, 3u, uint.MaxValue);
         Assert.Equal("ing", Text(Module.StringCStr(&part)));
         Module.StringCtor(&repeated, 20u, (sbyte)'x');
         Assert.Equal(new string('x', 20), Text(Module.StringCStr(&repeated)));
         std.d.iterator begin;
         Module.StringBegin(&repeated, &begin);
         Assert.True(Module.StringIteratorGet(&begin) == Module.StringData(&repeated));
-        Module.mi((std.j*)&repeated, 3u, (sbyte)'y');
-        Assert.Equal("yyy", Text(Module.ui((std.j*)&repeated)));
+        Module.StringCtor((std.j*)&repeated, 3u, (sbyte)'y');
+        Assert.Equal("yyy", Text(Module.StringData((std.j*)&repeated)));
         Module.StringDtor(&small);
         Module.StringDtor(&large);
-        Module.mj((std.j*)&part);
+        Module.StringDtor((std.j*)&part);
         Module.StringDelete(&repeated, 0u);
         Assert.Equal(0u, Module.StringSize(&repeated));
     }
@@ -207,9 +207,9 @@ public unsafe class NativeJobsTests
         var ios = (std.af*)Module.@new(52u);
         Module.IosInit(ios, null, false);
         Assert.Equal(4, Module.IosRdstate((std.ios_base*)ios));
-        Module.mo((std.ad*)ios);
+        Module.IosDtor((std.ad*)ios);
         var buffer = BufferOver("");
-        Module.qw((std.ad*)ios, buffer, false);
+        Module.IosInit((std.ad*)ios, buffer, false);
         Assert.True(Module.IosGood((std.ios_base*)ios));
         Assert.Equal((sbyte)' ', Module.IosFill(ios));
         Assert.Equal(0x201, Module.IosFlags((std.ios_base*)ios));
@@ -221,11 +221,11 @@ public unsafe class NativeJobsTests
         Module.IosSetstate(ios, 2, false);
         Assert.Equal(3, Module.IosRdstate((std.ios_base*)ios));
         Assert.True(Module.IosNot((std.ios_base*)ios));
-        Module.mp((std.ad*)ios, 0, false);
+        Module.IosSetstate((std.ad*)ios, 0, false);
         Assert.Equal(3, Module.IosRdstate((std.ios_base*)ios));
-        Module.oz((std.ad*)ios, 0, false);
+        Module.IosClear((std.ad*)ios, 0, false);
         Assert.True(Module.lv((std.ios_base*)ios));
-        Module.mo((std.ad*)ios);
+        Module.IosDtor((std.ad*)ios);
     }
 
     [Fact]
@@ -234,11 +234,11 @@ public unsafe class NativeJobsTests
         var buffer = BufferOver("abc");
         Module.StreambufLock(buffer);
         Module.StreambufUnlock(buffer);
-        Assert.Equal('a', Module.mx(buffer));
+        Assert.Equal('a', Module.StreambufSgetc(buffer));
         Assert.Equal('b', Module.StreambufSnextc(buffer));
         Assert.Equal('c', Module.my(buffer));
         Assert.Equal(-1, Module.StreambufSnextc(buffer));
-        Assert.Equal(-1, Module.pg(buffer));
+        Assert.Equal(-1, Module.StreambufSbumpc(buffer));
         std.s position;
         Module.FposCtor(&position, 42);
         Assert.Equal(42, Module.FposToOffset(&position));
@@ -248,7 +248,7 @@ public unsafe class NativeJobsTests
 
     static std.ah* OpenFileBuffer(byte* memory, string path, out _iobuf* file)
     {
-        file = Module.ug(Ansi(path), 1, 64);
+        file = Module.Fiopen(Ansi(path), 1, 64);
         Assert.True(file != null);
         var buffer = (std.ah*)memory;
         Module.MutexCtor((std._Mutex*)(memory + 4));
@@ -314,7 +314,7 @@ public unsafe class NativeJobsTests
     {
         std.cd iterator, end;
         Module.IstreambufIteratorCtor(&iterator, BufferOver("abc"));
-        Module.qh((std.ae*)&end, null);
+        Module.IstreambufIteratorCtor((std.ae*)&end, null);
         var read = new StringBuilder();
         while (!Module.IstreambufIteratorEqual(&iterator, &end))
         {
@@ -322,11 +322,11 @@ public unsafe class NativeJobsTests
             Module.IstreambufIteratorInc(&iterator);
         }
         Assert.Equal("abc", read.ToString());
-        Assert.True(Module.sw((std.ae*)&iterator, (std.ae*)&end));
+        Assert.True(Module.IstreambufIteratorEqual((std.ae*)&iterator, (std.ae*)&end));
         std.cb output;
         Module.OstreambufIteratorCtor(&output, BufferOver(""));
         Assert.False(Module.OstreambufIteratorFailed(&output));
-        Assert.False(Module.qd((std.ab*)&output));
+        Assert.False(Module.OstreambufIteratorFailed((std.ab*)&output));
     }
 
     [Fact]
@@ -339,11 +339,11 @@ public unsafe class NativeJobsTests
         Assert.True(first == ctype && ctype != null);
         var facet = (std.i*)ctype;
         Assert.Equal((sbyte)'q', Module.CtypeToLower(facet, (sbyte)'Q'));
-        Assert.Equal((sbyte)'7', Module.lo((std.o*)facet, (sbyte)'7'));
+        Assert.Equal((sbyte)'7', Module.CtypeToUpper((std.o*)facet, (sbyte)'7'));
         sbyte* text = Ansi("MiXeD 9!");
         Module.CtypeToUpper(facet, text, text + 8);
         Assert.Equal("MIXED 9!", Text(text));
-        Module.ln((std.o*)facet, text, text + 5);
+        Module.CtypeToLower((std.o*)facet, text, text + 5);
         Assert.Equal("mixed 9!", Text(text));
         Module.CtypeTidy(facet);
 
@@ -360,16 +360,16 @@ public unsafe class NativeJobsTests
         std.d name;
         Module.NumpunctTruename((std.cf*)numpunct, &name);
         Assert.Equal("true", Text(Module.StringCStr(&name)));
-        Module.rv((std.ak*)numpunct, (std.j*)&name);
+        Module.NumpunctFalsename((std.ak*)numpunct, (std.j*)&name);
         Assert.Equal("false", Text(Module.StringCStr(&name)));
 
         std.locale locale, copy;
-        Module.kt(&locale);
+        Module.LocaleCtor(&locale);
         uint* refs = (uint*)(*(byte**)&locale + 4);
         uint before = *refs;
         Module.LocaleCtor(&copy, &locale);
         Assert.Equal(before + 1u, *refs);
         Assert.True(*(int*)&copy == *(int*)&locale);
-        Assert.True(Module.sq(&locale) == Module.sq(&copy));
+        Assert.True(Module.UseCodecvtFacet(&locale) == Module.UseCodecvtFacet(&copy));
     }
 }
