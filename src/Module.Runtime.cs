@@ -379,7 +379,6 @@ internal unsafe partial class Module {
     {
         if (mode == 0)
         {
-            int* target = state;
             int  next;
             // Any nonzero earlier value becomes 3 when the key is down. A press on the frame right
             // after a release (state 2) therefore goes straight to 3 and never shows as 1.
@@ -391,7 +390,7 @@ internal unsafe partial class Module {
             {
                 next = 1;
             }
-            *(target) = next;
+            *(state) = next;
         }
         else
         {
@@ -423,7 +422,7 @@ internal unsafe partial class Module {
     /// </summary>
     public static unsafe sbyte* kc(sbyte* _First1, sbyte* _First2, uint _Count)
     {
-        return (sbyte*)memmove((void*)_First1, (void*)_First2, 
+        return (sbyte*)memmove(_First1, _First2, 
             _Count
         );
     }
@@ -505,10 +504,8 @@ internal unsafe partial class Module {
     [SpecialName]
     public static unsafe std.locale* kt(std.locale* i, std.locale* _Right)
     {
-        void* right = (std.locale*)_Right;
-        void* self = (std.locale*)i;
-        *(void**)self = *(void**)right;
-        void* impl = *(void**)right;
+        *(void**)i = *(void**)_Right;
+        void* impl = *(void**)_Right;
         FacetIncref((int)impl);
         return i;
     }
@@ -561,7 +558,7 @@ internal unsafe partial class Module {
             {
                 if (!constructed)
                 {
-                    delete((void*)i);
+                    delete(i);
                 }
             }
             *(void**)_Ppf = facet;
@@ -890,9 +887,9 @@ internal unsafe partial class Module {
         int     __unnamed002
     )
     {
-        *(int*)result = (int)_BADOFF;
-        *(long*)((Byte*)result + 8) = (long)_Fpz;
-        *(int*)((Byte*)result + 16) = (int)_Stz;
+        *(int*)result = _BADOFF;
+        *(long*)((Byte*)result + 8) = _Fpz;
+        *(int*)((Byte*)result + 16) = _Stz;
         return result;
     }
     public static unsafe std.aa* StreambufSeekpos(
@@ -902,9 +899,9 @@ internal unsafe partial class Module {
         int     __unnamed001
     )
     {
-        *(int*)result = (int)_BADOFF;
-        *(long*)((Byte*)result + 8) = (long)_Fpz;
-        *(int*)((Byte*)result + 16) = (int)_Stz;
+        *(int*)result = _BADOFF;
+        *(long*)((Byte*)result + 8) = _Fpz;
+        *(int*)((Byte*)result + 16) = _Stz;
         return result;
     }
     /// <summary>
@@ -983,9 +980,9 @@ internal unsafe partial class Module {
         *(sbyte*)((Byte*)i + 4) = 0;
         if ((flags & 1u) != 0u)
         {
-            delete((void*)i);
+            delete(i);
         }
-        return (void*)i;
+        return i;
     }
     /// <summary>
     /// Starts from the empty small state and then hands _Count and _Ch to StringAssign.
@@ -1107,8 +1104,8 @@ internal unsafe partial class Module {
             *(sbyte*)((Byte*)i + 76) = 0;
             StreambufInit((std.ag*)i);
             *(int*)((Byte*)i + 88) = 0;
-            *(int*)((Byte*)i + 80) = (int)_Stinit;
-            *(int*)((Byte*)i + 64) = (int)_Stinit;
+            *(int*)((Byte*)i + 80) = _Stinit;
+            *(int*)((Byte*)i + 64) = _Stinit;
             *(int*)((Byte*)i + 60) = 0;
             return i;
         }
@@ -1163,8 +1160,8 @@ internal unsafe partial class Module {
         sbyte** _Mid2
     )
     {
-        *(sbyte**)_Mid1 = _First1;
-        *(sbyte**)_Mid2 = _First2;
+        *_Mid1 = _First1;
+        *_Mid2 = _First2;
         return 3;
     }
     public static unsafe int qk(
@@ -1178,8 +1175,8 @@ internal unsafe partial class Module {
         sbyte** _Mid2
     )
     {
-        *(sbyte**)_Mid1 = _First1;
-        *(sbyte**)_Mid2 = _First2;
+        *_Mid1 = _First1;
+        *_Mid2 = _First2;
         return 3;
     }
     /// <summary>
@@ -1238,7 +1235,7 @@ internal unsafe partial class Module {
         uint   __unnamed001
     )
     {
-        delete((void*)_Ptr);
+        delete(_Ptr);
     }
     public static unsafe std.r* IosTie(std.ad* i)
     {
@@ -1300,22 +1297,20 @@ internal unsafe partial class Module {
         {
             _iobuf*       count;
             sbyte** basePointer = (sbyte**)((Byte*)_File + 8);
-            void*    buffer = (std.ah*)i;
-            *(int*)((Byte*)buffer + 16) = (int)basePointer;
-            *(int*)((Byte*)buffer + 20) = (int)basePointer;
-            *(int*)((Byte*)buffer + 32) = (int)_File;
-            *(int*)((Byte*)buffer + 36) = (int)_File;
+            *(int*)((Byte*)i + 16) = (int)basePointer;
+            *(int*)((Byte*)i + 20) = (int)basePointer;
+            *(int*)((Byte*)i + 32) = (int)_File;
+            *(int*)((Byte*)i + 36) = (int)_File;
             count = (_iobuf*)((Byte*)_File + 4);
-            *(int*)((Byte*)buffer + 48) = (int)count;
-            *(int*)((Byte*)buffer + 52) = (int)count;
+            *(int*)((Byte*)i + 48) = (int)count;
+            *(int*)((Byte*)i + 52) = (int)count;
         }
         // These four stores run even when _File is null, so a null file leaves offset 88 at zero,
         // which nw and pt treat as "no file".
-        std.ah* fileBuffer = (std.ah*)i;
-        *(int*)((Byte*)fileBuffer + 88) = (int)_File;
-        *(int*)((Byte*)fileBuffer + 80) = (int)_Stinit;
-        *(int*)((Byte*)fileBuffer + 64) = (int)_Stinit;
-        *(int*)((Byte*)fileBuffer + 60) = 0;
+        *(int*)((Byte*)i + 88) = (int)_File;
+        *(int*)((Byte*)i + 80) = _Stinit;
+        *(int*)((Byte*)i + 64) = _Stinit;
+        *(int*)((Byte*)i + 60) = 0;
     }
     /// <summary>
     /// Builds a printf float format into _Fmt, in the order '%', an optional '+', an optional '#',
@@ -1549,13 +1544,12 @@ internal unsafe partial class Module {
         int*    _Pc
     )
     {
-        std.ag* buffer = (std.ag*)i;
-        *(int*)((Byte*)buffer + 16) = (int)_Gf;
-        *(int*)((Byte*)buffer + 20) = (int)_Pf;
-        *(int*)((Byte*)buffer + 32) = (int)_Gn;
-        *(int*)((Byte*)buffer + 36) = (int)_Pn;
-        *(int*)((Byte*)buffer + 48) = (int)_Gc;
-        *(int*)((Byte*)buffer + 52) = (int)_Pc;
+        *(int*)((Byte*)i + 16) = (int)_Gf;
+        *(int*)((Byte*)i + 20) = (int)_Pf;
+        *(int*)((Byte*)i + 32) = (int)_Gn;
+        *(int*)((Byte*)i + 36) = (int)_Pn;
+        *(int*)((Byte*)i + 48) = (int)_Gc;
+        *(int*)((Byte*)i + 52) = (int)_Pc;
     }
     [SpecialName]
     public static unsafe std.j.const_iterator* StringConstIteratorCtor(
@@ -1666,7 +1660,7 @@ internal unsafe partial class Module {
             {
                 if (!constructed)
                 {
-                    delete((void*)i);
+                    delete(i);
                 }
             }
             *(void**)_Ppf = facet;
@@ -1697,7 +1691,7 @@ internal unsafe partial class Module {
             {
                 if (!constructed)
                 {
-                    delete((void*)i);
+                    delete(i);
                 }
             }
             *(void**)_Ppf = facet;
@@ -1756,7 +1750,7 @@ internal unsafe partial class Module {
             {
                 if (!constructed)
                 {
-                    delete((void*)i);
+                    delete(i);
                 }
             }
             *(void**)_Ppf = facet;
@@ -1832,7 +1826,6 @@ internal unsafe partial class Module {
         // The key counts as down when bit 128 of GetKeyState's result is set.
         if ((GetKeyState((int)code) & 128) == 128)
         {
-            int* target = state;
             int  next;
             if (*(state) != 0)
             {
@@ -1842,7 +1835,7 @@ internal unsafe partial class Module {
             {
                 next = 1;
             }
-            *(target) = next;
+            *(state) = next;
         }
         else
         {
@@ -1979,7 +1972,7 @@ internal unsafe partial class Module {
     public static unsafe std.j* StringAssign(std.j* i, sbyte* _Ptr, uint _Count)
     {
         sbyte* text = StringGrow(i, _Count);
-        memmove((void*)text, (void*)_Ptr, _Count);
+        memmove(text, _Ptr, _Count);
         *(int*)((Byte*)i + 20) = (int)_Count;
         text[_Count] = 0;
         return i;
@@ -2118,7 +2111,7 @@ internal unsafe partial class Module {
             goto case 1;
         case 1:
             uint count = (uint)(end - homing);
-            return count == 0u || fwrite((void*)homing, 1u, count, *(_iobuf**)((Byte*)i + 88)) == count;
+            return count == 0u || fwrite(homing, 1u, count, *(_iobuf**)((Byte*)i + 88)) == count;
         case 3:
             return true;
         default:
