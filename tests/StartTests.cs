@@ -4,7 +4,7 @@ using System.IO;
 using System.Text.RegularExpressions;
 using Xunit;
 
-// J1: the program's own start, run as its own 32-bit process (MONO32, set by test.sh).
+// The program's own start, run as its own 32-bit process (MONO32, set by test.sh).
 public class StartTests
 {
     static Process Start()
